@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using TelteZo.CoreObjects.Divisioning;
-using TelteZo.CoreObjects.Divisioning.Caches;
 using TelteZo.CoreObjects.Players;
 
 namespace TelteZo.CoreObjects

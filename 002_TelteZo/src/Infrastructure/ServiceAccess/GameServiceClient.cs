@@ -154,7 +154,7 @@ namespace TelteZo.Infrastructure.ServiceAccess
             var binding = new BasicHttpBinding { SendTimeout = TimeSpan.FromSeconds(30) };
             var serverPath = this.GetServerAddress();
 
-            var channelFactory = new ChannelFactory<IGameService>(binding, serverPath);
+            var channelFactory = new ChannelFactory<IGameService>(binding, new EndpointAddress(serverPath));
             return channelFactory;
         }
 
@@ -176,7 +176,7 @@ namespace TelteZo.Infrastructure.ServiceAccess
 
         private string GetServerAddress()
         {
-            return ProductionServiceAddress;
+            return Environment.GetEnvironmentVariable("TELTEZO_SERVICE_ADDRESS") ?? ProductionServiceAddress;
         }
 
         #endregion Helper Methods for Specific Needs

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using TelteZo.Infrastructure.DataAccess.Players;
+using TelteZo.CoreObjects;
 using TelteZo.Server.Interfaces;
 
 namespace TelteZo.Infrastructure.ServiceAccess

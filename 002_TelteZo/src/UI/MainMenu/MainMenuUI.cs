@@ -377,7 +377,7 @@ namespace TelteZo.UI.MainMenu {
         private void ShowDivisionChangedUIIfRequired(DivisionChangingStatus divisionChangingStatus) {
             // The skip flag is cleared whichever status arrives, so it suppresses exactly one
             // message.
-            if (divisionChangingStatus != DivisionChangingStatus.NoInformationAvailable && !_doNotShowDivisionChangedMessageAtNextTime) {
+            if (divisionChangingStatus != DivisionChangingStatus.Unchanged && !_doNotShowDivisionChangedMessageAtNextTime) {
                 if (divisionChangingStatus == DivisionChangingStatus.Advanced) {
                     this.MessageBox.ShowMessageWithOkButtonAndBadge(String.Format("Congratulations, you have advanced to the division \"{0}\"!", this._player.Division.Name));
                 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TelteZo.App.MainMenu.UI;
 using TelteZo.UI.Common;
+using TelteZo.UI.Common.BaseTypes;
 using UnityEngine;
 
 namespace TelteZo.UI.MainMenu {
