@@ -1,0 +1,30 @@
+using System;
+using TelteZo.Domain.Game.Building.Creating.Wheels;
+using TelteZo.Domain.Game.Building.Input;
+
+namespace TelteZo.Domain.Game.Building.PressingStrategies
+{
+    /// <summary>
+    /// A press that starts on the add-wheel button: the new wheel follows it and is placed where
+    /// it ends.
+    /// </summary>
+    public class WheelPlacingStrategy : IPressingStrategy
+    {
+        readonly Func<WheelBuilder> _wheelBuilderFactory;
+
+
+        public WheelPlacingStrategy(Func<WheelBuilder> wheelBuilderFactory)
+        {
+            _wheelBuilderFactory = wheelBuilderFactory;
+        }
+
+
+        public void StartPressing(IPressingSession pressingSession)
+        {
+            var wheelBuilder = _wheelBuilderFactory();
+            wheelBuilder.StartBuilding(pressingSession.CurrentPosition);
+            pressingSession.PositionChanged += (sender, args) => wheelBuilder.MoveTo(args.Position);
+            pressingSession.Released += (sender, args) => wheelBuilder.FinishBuilding();
+        }
+    }
+}
