@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop (plain, no rendering/physics): the host drives frames, lifecycle messages and coroutines.
+// Stand-in for the Unity engine's player loop (plain, no rendering/physics): the host drives frames, lifecycle messages and coroutines (helpers' ENGINE_API.md).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,19 +9,13 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// The frame loop the host calls. <see cref="Tick"/> runs one frame: queued actions, Start, FixedUpdate steps,
-    /// Update, coroutines and Invokes, LateUpdate, camera renders (OnPostRender), end-of-frame coroutines, then the
-    /// pending Destroy calls and scene load. Exceptions thrown by game code are logged and kept in <see cref="Errors"/>,
-    /// as the engine logs and goes on (set <see cref="RethrowExceptions"/> to let them through).
-    /// </summary>
     public static partial class EngineLoop
     {
         private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly List<GameObject> _objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
+        private static readonly List<(MonoBehaviour Owner, string Method, float Rate, int Frame, float[] Next)> _invokes = new List<(MonoBehaviour, string, float, int, float[])>();
         private static readonly List<(Object Target, float Time)> _pendingDestroys = new List<(Object, float)>();
         private static readonly Queue<Action> _posted = new Queue<Action>();
         private static readonly List<MonoBehaviour> _dirty = new List<MonoBehaviour>();
@@ -31,73 +25,53 @@ namespace UnityEngine
 
         public static readonly List<Exception> Errors = new List<Exception>();
         public static bool RethrowExceptions { get; set; }
-        public static bool InFrame { get; private set; }
 
-        internal static IEnumerable<GameObject> SceneObjects => _objects.Where(o => !o._destroyed && !o.IsAsset).ToList();
+        internal static List<GameObject> SceneObjects => _objects.Where(o => !o._destroyed && !o.IsAsset).ToList();
 
         public static void Tick(float deltaTime)
         {
-            InFrame = true;
             try
             {
                 RunPending();
                 Time.Advance(deltaTime);
                 RunStarts();
-                Time._fixedAccumulator += Time.deltaTime;
-                while (Time._fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
+                for (Time._fixedAccumulator += Time.deltaTime; Time._fixedAccumulator >= Time.fixedDeltaTime - 1e-6f; Time._fixedAccumulator -= Time.fixedDeltaTime)
                 {
-                    Time._fixedAccumulator -= Time.fixedDeltaTime;
                     Time.inFixedTimeStep = true;
-                    Time.fixedTime += Time.fixedDeltaTime;
                     Broadcast("FixedUpdate");
-                    Resume(Coroutine.Phase.Fixed);
                     Time.inFixedTimeStep = false;
                 }
                 Broadcast("Update");
-                Resume(Coroutine.Phase.Normal);
+                ResumeCoroutines();
                 RunInvokes();
                 Broadcast("LateUpdate");
-                foreach (var camera in SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g._components.OfType<Camera>()).Where(c => c.enabled))
-                {
-                    camera.Render();
-                }
-                Resume(Coroutine.Phase.EndOfFrame);
+                foreach (var camera in SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g._components.OfType<Camera>()).Where(c => c.enabled)) camera.Render();
                 RunPending();
             }
             finally
             {
                 Time.inFixedTimeStep = false;
                 Input.EndFrame();
-                InFrame = false;
             }
         }
 
-        /// <summary>Runs the given number of frames of the given length.</summary>
         public static void Run(int frames, float deltaTime = 1f / 60f)
         {
             for (var i = 0; i < frames; i++) Tick(deltaTime);
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to the enabled behaviours of active objects.</summary>
         public static void RaisePause(bool paused)
         {
-            foreach (var b in _behaviours.ToArray().Where(b => b._enabledState)) Send(b, "OnApplicationPause", typeof(bool), paused);
+            foreach (var b in _behaviours.Where(b => b._enabledState).ToList()) Send(b, "OnApplicationPause", typeof(bool), paused);
         }
 
-        /// <summary>Runs the action on the next frame, before anything else (as the engine's callbacks from its services arrive).</summary>
         public static void Post(Action action) => _posted.Enqueue(action);
 
-        /// <summary>
-        /// Runs the builder with lifecycle messages held back, then sends Awake and OnEnable to what it created or
-        /// changed, in creation order: as a scene file's objects exist with their fields set before their Awake.
-        /// </summary>
+        // Awake/OnEnable held back while the builder runs, then sent in creation order (as for a scene file's objects).
         public static void Build(Action builder)
         {
             _buildDepth++;
-            try
-            {
-                builder();
-            }
+            try { builder(); }
             finally
             {
                 if (--_buildDepth == 0)
@@ -109,7 +83,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A prefab: an object outside the scenes (no messages, not found by Find) to be cloned by Instantiate; build adds its children and components.</summary>
+        // A prefab: outside the scenes (no messages, not found by Find), cloned by Instantiate.
         public static GameObject NewPrefab(string name, Action<GameObject> build = null)
         {
             var go = new GameObject(name, typeof(RectTransform)) { _isAsset = true };
@@ -117,20 +91,16 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Destroys every object, stops everything and clears the engine's state (time, input, scenes, prefs cache, store, logs).</summary>
         public static void Reset()
         {
-            foreach (var go in _objects.Where(o => o.transform.parent == null).ToList())
-            {
-                try { DestroyNow(go); } catch (Exception) { }
-            }
+            foreach (var go in _objects.Where(o => o.transform.parent == null).ToList()) Guard(() => DestroyNow(go));
             _objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _pendingDestroys.Clear();
             _posted.Clear(); _dirty.Clear(); Errors.Clear();
             _buildDepth = 0;
             _pendingSceneLoad = null;
-            Time.ResetState(); Input.ResetState(); Screen.ResetState(); SceneManager.ResetState(); Resources.ResetState();
-            PlayerPrefs.ResetState(); Application.ResetState(); Debug.ResetState(); QualitySettings.ResetState();
-            Purchasing.FakeStore.ResetState(); GameAnalyticsSDK.GameAnalytics.ResetState(); EventSystems.EventSystem.current = null;
+            Time.ResetState(); Input.ResetState(); Screen.SetResolution(1280, 720, true); SceneManager.ResetState(); Resources.ResetState();
+            PlayerPrefs.ResetState(); Application.ResetState(); Debug.ResetState(); QualitySettings.SetQualityLevel(3);
+            Purchasing.FakeStore.ResetState(); GameAnalyticsSDK.GameAnalytics.DesignEvents.Clear(); EventSystems.EventSystem.current = null;
         }
 
         internal static void Register(GameObject go) => _objects.Add(go);
@@ -145,19 +115,12 @@ namespace UnityEngine
                 _pendingDestroys.Remove(d);
                 DestroyNow(d.Target);
             }
-            if (_pendingSceneLoad != null)
-            {
-                var load = _pendingSceneLoad;
-                _pendingSceneLoad = null;
-                foreach (var go in _objects.Where(o => o.transform.parent == null && !o._isAsset && !o._dontDestroyOnLoad && !o._destroyed).ToList())
-                {
-                    DestroyNow(go);
-                }
-                Build(load);
-            }
+            if (_pendingSceneLoad == null) return;
+            var load = _pendingSceneLoad;
+            _pendingSceneLoad = null;
+            SceneObjects.Where(o => o.transform.parent == null && !o._dontDestroyOnLoad).ToList().ForEach(DestroyNow);
+            Build(load);
         }
-
-        #region Components and lifecycle
 
         internal static Component AddComponent(GameObject go, Type type)
         {
@@ -167,13 +130,12 @@ namespace UnityEngine
                 var t = (Transform)Activator.CreateInstance(type, true);
                 t._gameObject = go;
                 go.transform.MoveHierarchyTo(t);
-                go._components[0] = t;
-                go.transform = t;
+                go._components[0] = go.transform = t;
                 return t;
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 }.Where(t => t != null && go.GetComponent(t) == null)) AddComponent(go, required);
+                if (go.GetComponent(r.m_Type0) == null) AddComponent(go, r.m_Type0);
             }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(go, c);
@@ -184,11 +146,9 @@ namespace UnityEngine
         {
             c._gameObject = go;
             go._components.Add(c);
-            if (c is MonoBehaviour m)
-            {
-                _behaviours.Add(m);
-                Refresh(m);
-            }
+            if (!(c is MonoBehaviour m)) return;
+            _behaviours.Add(m);
+            Refresh(m);
         }
 
         internal static void RefreshTree(GameObject go)
@@ -196,7 +156,7 @@ namespace UnityEngine
             foreach (var b in go.GetComponentsInChildren<MonoBehaviour>(true)) Refresh(b);
         }
 
-        /// <summary>Sends Awake, OnEnable or OnDisable as the behaviour's object activity and enabled flag require.</summary>
+        // Sends Awake, OnEnable or OnDisable as the object's activity and the enabled flag require.
         internal static void Refresh(MonoBehaviour b)
         {
             if (_buildDepth > 0) { _dirty.Add(b); return; }
@@ -209,16 +169,9 @@ namespace UnityEngine
                 Send(b, "Awake");
             }
             var wanted = !b._destroyed && b.enabled && go.activeInHierarchy && b._awoken;
-            if (wanted && !b._enabledState)
-            {
-                b._enabledState = true;
-                Send(b, "OnEnable");
-            }
-            else if (!wanted && b._enabledState)
-            {
-                b._enabledState = false;
-                Send(b, "OnDisable");
-            }
+            if (wanted == b._enabledState) return;
+            b._enabledState = wanted;
+            Send(b, wanted ? "OnEnable" : "OnDisable");
         }
 
         private static void RunStarts()
@@ -236,48 +189,30 @@ namespace UnityEngine
 
         private static void Broadcast(string message)
         {
-            foreach (var b in _behaviours.ToArray())
-            {
-                if (b._enabledState && b._started && !b._destroyed) Send(b, message);
-            }
+            foreach (var b in _behaviours.ToList().Where(b => b._enabledState && b._started && !b._destroyed)) Send(b, message);
         }
 
-        /// <summary>Calls the behaviour's method of that name (any access level, the most derived one) if it has one.</summary>
+        // Calls the most derived method of that name (any access level), if any.
         public static object Send(MonoBehaviour b, string message, Type argType = null, object arg = null)
         {
-            var method = FindMethod(b.GetType(), message, argType);
-            if (method == null) return null;
-            try
+            var key = (b.GetType(), message);
+            if (!_methods.TryGetValue(key, out var method))
             {
-                return method.Invoke(b, argType == null ? null : new[] { arg });
+                for (var t = b.GetType(); method == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    method = t.GetMethod(message, AnyInstance, null, argType == null ? Type.EmptyTypes : new[] { argType }, null);
+                }
+                _methods[key] = method;
             }
-            catch (TargetInvocationException e)
-            {
-                Report(e.InnerException);
-                return null;
-            }
+            try { return method?.Invoke(b, argType == null ? null : new[] { arg }); }
+            catch (TargetInvocationException e) { Report(e.InnerException); return null; }
         }
 
-        /// <summary>Sends the message to the behaviours of the object (only enabled ones unless the message reaches disabled ones too, as the engine's physics messages do).</summary>
+        // Physics messages reach disabled behaviours too (includeDisabled), as in the engine.
         public static void SendToObject(GameObject go, string message, Type argType = null, object arg = null, bool includeDisabled = false)
         {
             if (go == null || !go.activeInHierarchy) return;
-            foreach (var b in go._components.OfType<MonoBehaviour>().ToList().Where(b => b._awoken && (includeDisabled || b._enabledState)))
-            {
-                Send(b, message, argType, arg);
-            }
-        }
-
-        private static MethodInfo FindMethod(Type type, string name, Type argType)
-        {
-            var key = (type, name);
-            if (_methods.TryGetValue(key, out var found)) return found;
-            var signature = argType == null ? Type.EmptyTypes : new[] { argType };
-            for (var t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                found = t.GetMethod(name, AnyInstance, null, signature, null);
-            }
-            return _methods[key] = found;
+            foreach (var b in go._components.OfType<MonoBehaviour>().Where(b => b._awoken && (includeDisabled || b._enabledState)).ToList()) Send(b, message, argType, arg);
         }
 
         internal static void Report(Exception e)
@@ -293,15 +228,10 @@ namespace UnityEngine
             catch (Exception e) { Report(e); }
         }
 
-        #endregion
-
-        #region Destroy and Instantiate
-
         internal static void Destroy(Object obj, float delay)
         {
-            if (obj == null) return;
             if (obj is GameObject || obj is Component) _pendingDestroys.Add((obj, Time.time + delay));
-            else obj._destroyed = true;
+            else if (obj != null) obj._destroyed = true;
         }
 
         internal static void DestroyNow(Object obj)
@@ -317,7 +247,7 @@ namespace UnityEngine
             var go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go == null) { obj._destroyed = true; return; }
             var tree = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
-            foreach (var b in tree.SelectMany(g => g._components.OfType<MonoBehaviour>()).ToList()) Teardown(b);
+            tree.SelectMany(g => g._components.OfType<MonoBehaviour>()).ToList().ForEach(Teardown);
             go.transform._parent?._children.Remove(go.transform);
             go.transform._parent = null;
             foreach (var g in tree)
@@ -331,7 +261,7 @@ namespace UnityEngine
         private static void Teardown(MonoBehaviour b)
         {
             StopAllCoroutines(b);
-            CancelInvoke(b, null);
+            _invokes.RemoveAll(i => i.Owner == b);
             if (b._enabledState)
             {
                 b._enabledState = false;
@@ -342,11 +272,8 @@ namespace UnityEngine
             _behaviours.Remove(b);
         }
 
-        /// <summary>
-        /// Clones an object with its children and components. Fields the engine would serialize are copied (public
-        /// ones and [SerializeField] ones; all fields of the engine's own components), references into the cloned
-        /// hierarchy point at the clones, lists and arrays are copied, events start empty.
-        /// </summary>
+        // Clones with children and components: serialized fields copied (public/[SerializeField]; all of the engine's own),
+        // references into the clone remapped, lists/arrays copied, UnityEvents fresh.
         internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -357,7 +284,7 @@ namespace UnityEngine
             Build(() =>
             {
                 copy = CloneTree(source, map);
-                foreach (var pair in map.Where(p => p.Key is Component).ToList()) CopyFields((Component)pair.Key, (Component)pair.Value, map);
+                foreach (var pair in map.Where(p => p.Key is Component).ToList()) CopyFields(pair.Key, pair.Value, map);
                 copy.name = source.name + "(Clone)";
                 copy.transform.SetParent(parent, worldSpace);
                 if (position.HasValue) copy.transform.position = position.Value;
@@ -368,33 +295,29 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
-            go._activeSelf = source._activeSelf;
-            go.layer = source.layer;
-            go.tag = source.tag;
+            var go = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes)
+            {
+                _activeSelf = source._activeSelf, layer = source.layer, tag = source.tag
+            };
             map[source] = go;
             map[source.transform] = go.transform;
-            foreach (var c in source._components.Where(c => !(c is Transform)))
+            foreach (var c in source._components.Skip(1))
             {
                 var clone = (Component)Activator.CreateInstance(c.GetType(), true);
                 Attach(go, clone);
                 map[c] = clone;
             }
-            foreach (Transform child in source.transform)
-            {
-                CloneTree(child.gameObject, map).transform.SetParent(go.transform, false);
-            }
+            foreach (Transform child in source.transform) CloneTree(child.gameObject, map).transform.SetParent(go.transform, false);
             return go;
         }
 
-        private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+        private static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
-            var engine = typeof(Object).Assembly;
             for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
-                foreach (var f in t.GetFields(AnyInstance).Where(f => (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && !f.IsLiteral))
+                foreach (var f in t.GetFields(AnyInstance).Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)))
                 {
-                    if (t.Assembly == engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) f.SetValue(to, Remap(f.GetValue(from), map));
+                    if (t.Assembly == typeof(Object).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
         }
@@ -417,19 +340,16 @@ namespace UnityEngine
             }
         }
 
-        #endregion
-
-        #region Coroutines and Invoke
-
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
+                Debug.LogError($"Coroutine couldn't be started because the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine(owner, routine);
+            var co = new Coroutine { _owner = owner, _routine = routine };
+            co._stack.Push(routine);
             _coroutines.Add(co);
             Step(co);
             return co;
@@ -440,33 +360,23 @@ namespace UnityEngine
             if (co != null) co._done = true;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in _coroutines.Where(c => c._owner == owner && c._routine == routine)) co._done = true;
-        }
+        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) => _coroutines.Where(c => c._owner == owner && c._routine == routine).ToList().ForEach(StopCoroutine);
+        internal static void StopAllCoroutines(MonoBehaviour owner) => _coroutines.Where(c => c._owner == owner).ToList().ForEach(StopCoroutine);
 
-        internal static void StopAllCoroutines(MonoBehaviour owner)
+        private static void ResumeCoroutines()
         {
-            foreach (var co in _coroutines.Where(c => c._owner == owner)) co._done = true;
-        }
-
-        private static void Resume(Coroutine.Phase phase)
-        {
-            foreach (var co in _coroutines.ToArray())
+            foreach (var co in _coroutines.ToList().Where(c => !c._done))
             {
-                if (co._done || co._phase != phase) continue;
-                if (co._waitFor != null)
+                if (co._waitFor != null ? co._waitFor._done : Time.frameCount >= co._resumeFrame && Time.time >= co._wakeTime)
                 {
-                    if (!co._waitFor._done) continue;
                     co._waitFor = null;
+                    Step(co);
                 }
-                else if (phase == Coroutine.Phase.Normal && (Time.frameCount < co._resumeFrame || Time.time < co._wakeTime)) continue;
-                co._phase = Coroutine.Phase.Normal;
-                Step(co);
             }
             _coroutines.RemoveAll(c => c._done);
         }
 
+        // Runs to the next yield: null/anything = next frame, WaitForSeconds, a Coroutine to finish, an IEnumerator run nested at once.
         private static void Step(Coroutine co)
         {
             while (!co._done)
@@ -479,62 +389,42 @@ namespace UnityEngine
                 if (co._done) return;
                 if (!more) { co._stack.Pop(); continue; }
                 co._resumeFrame = Time.frameCount + 1;
-                co._wakeTime = 0f;
-                switch (e.Current)
+                co._wakeTime = e.Current is WaitForSeconds w ? Time.time + w._seconds : 0f;
+                if (e.Current is IEnumerator nested) co._stack.Push(nested);
+                else
                 {
-                    case IEnumerator nested: co._stack.Push(nested); continue;
-                    case Coroutine other: if (!other._done) co._waitFor = other; return;
-                    case WaitForSeconds w: co._wakeTime = Time.time + w._seconds; return;
-                    case WaitForFixedUpdate _: co._phase = Coroutine.Phase.Fixed; return;
-                    case WaitForEndOfFrame _: co._phase = Coroutine.Phase.EndOfFrame; return;
-                    default: return;
+                    if (e.Current is Coroutine other && !other._done) co._waitFor = other;
+                    return;
                 }
             }
         }
 
-        private class InvokeEntry
-        {
-            public MonoBehaviour Owner; public string Method; public float Next; public float Rate; public int Frame;
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) =>
-            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, Next = Time.time + time, Rate = rate, Frame = Time.frameCount });
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            _invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) => _invokes.Add((owner, method, rate, Time.frameCount, new[] { Time.time + time }));
+        internal static void CancelInvoke(MonoBehaviour owner, string method) => _invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
 
         private static void RunInvokes()
         {
-            foreach (var i in _invokes.ToArray().Where(i => i.Frame < Time.frameCount && Time.time >= i.Next))
+            foreach (var i in _invokes.ToList().Where(i => i.Frame < Time.frameCount && Time.time >= i.Next[0]))
             {
-                if (i.Rate > 0) i.Next += i.Rate; else _invokes.Remove(i);
+                if (i.Rate > 0) i.Next[0] += i.Rate;
+                else _invokes.Remove(i);
                 Send(i.Owner, i.Method);
             }
         }
-
-        #endregion
     }
 
     public partial class YieldInstruction { }
 
     public sealed partial class Coroutine : YieldInstruction
     {
-        internal enum Phase { Normal, Fixed, EndOfFrame }
-        internal readonly MonoBehaviour _owner;
-        internal readonly IEnumerator _routine;
+        internal MonoBehaviour _owner;
+        internal IEnumerator _routine;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal bool _done;
         internal int _resumeFrame;
         internal float _wakeTime;
-        internal Phase _phase;
         internal Coroutine _waitFor;
-
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            _owner = owner;
-            _routine = routine;
-            _stack.Push(routine);
-        }
+        internal Coroutine() { }
     }
 
     public sealed partial class WaitForSeconds : YieldInstruction
@@ -542,10 +432,6 @@ namespace UnityEngine
         internal readonly float _seconds;
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
-
-    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract partial class CustomYieldInstruction : IEnumerator
     {

@@ -8,6 +8,5 @@ namespace GameAnalyticsSDK
         public static readonly List<(string EventName, float? EventValue)> DesignEvents = new List<(string, float?)>();
         public static void NewDesignEvent(string eventName) => DesignEvents.Add((eventName, null));
         public static void NewDesignEvent(string eventName, float eventValue) => DesignEvents.Add((eventName, eventValue));
-        internal static void ResetState() => DesignEvents.Clear();
     }
 }

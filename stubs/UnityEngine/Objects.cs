@@ -52,7 +52,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
-        /// <summary>Components of the given type on active objects of the loaded scenes (not prefabs/assets).</summary>
         public static Object[] FindObjectsOfType(Type type) =>
             EngineLoop.SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g._components)
                 .Where(type.IsInstanceOfType).Cast<Object>().ToArray();
@@ -166,7 +165,6 @@ namespace UnityEngine
         public bool isActiveAndEnabled => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
     }
 
-    /// <summary>Its Awake, OnEnable, Start, Update... (any access level) are found by reflection and called by <see cref="EngineLoop"/>.</summary>
     public partial class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool _awoken, _enabledState, _started;

@@ -1,38 +1,19 @@
 // Stand-in for the Unity engine's 2D physics types (plain, no physics simulation): data holders; the host raises their messages.
-using System;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
     public partial class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float gravityScale { get; set; } = 1f;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public RigidbodyType2D bodyType { get; set; }
-        public bool simulated { get; set; } = true;
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
+        public bool isKinematic { get; set; }
     }
 
     public partial class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-    }
-
-    public partial class BoxCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = Vector2.one;
-    }
-
-    public partial class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
     }
 
     public partial struct JointMotor2D
@@ -46,9 +27,6 @@ namespace UnityEngine
         public Rigidbody2D connectedBody { get; set; }
         public Vector2 anchor { get; set; }
         public Vector2 connectedAnchor { get; set; }
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
-        public bool enableCollision { get; set; }
-        public float breakForce { get; set; } = float.PositiveInfinity;
     }
 
     public partial class HingeJoint2D : Joint2D
@@ -62,7 +40,6 @@ namespace UnityEngine
         public float distance { get; set; } = 1f;
         public float frequency { get; set; } = 1f;
         public float dampingRatio { get; set; }
-        public bool autoConfigureDistance { get; set; } = true;
     }
 
     public partial struct ContactPoint2D
@@ -71,7 +48,6 @@ namespace UnityEngine
         public Vector2 normal { get; set; }
     }
 
-    /// <summary>What the host reports for one side of a collision (the host builds it and raises it through <see cref="EngineLoop.RaiseCollision"/>).</summary>
     public partial class Collision2D
     {
         public Collider2D collider { get; set; }
@@ -88,14 +64,12 @@ namespace UnityEngine
 
     public static partial class EngineLoop
     {
-        /// <summary>Sends OnTrigger{Enter|Stay|Exit}2D to both colliders' objects, each getting the other collider.</summary>
         public static void RaiseTrigger(string phase, Collider2D a, Collider2D b)
         {
             SendToObject(a.gameObject, "OnTrigger" + phase + "2D", typeof(Collider2D), b, true);
             SendToObject(b.gameObject, "OnTrigger" + phase + "2D", typeof(Collider2D), a, true);
         }
 
-        /// <summary>Sends OnCollision{Enter|Stay|Exit}2D to both colliders' objects, each with a Collision2D seen from its side.</summary>
         public static void RaiseCollision(string phase, Collider2D a, Collider2D b, Vector2 relativeVelocity, Vector2 point)
         {
             var normal = (b.transform.position - a.transform.position).normalized;

@@ -22,8 +22,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreListener
@@ -46,9 +44,7 @@ namespace UnityEngine.Purchasing
     {
         public string localizedPriceString { get; internal set; }
         public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; } = "";
         public decimal localizedPrice { get; internal set; }
-        public string isoCurrencyCode { get; internal set; }
     }
 
     public partial class Product
@@ -57,9 +53,7 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase => true;
-        public bool hasReceipt => receipt != null;
-        public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
+        public bool hasReceipt { get; internal set; }
     }
 
     public partial class ProductCollection
@@ -92,7 +86,6 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    /// <summary>Answers on the next frame (EngineLoop.Post), as the engine's store answers later.</summary>
     public static partial class UnityPurchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -106,27 +99,20 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    /// <summary>
-    /// The store behind the stand-in. Every purchase is declined (PaymentDeclined); only a test's call of
-    /// <see cref="PayNextPurchaseInTest"/> makes the next one pay. Prices are the ones the host set with
-    /// <see cref="SetPrice"/>, else "$0.99".
-    /// </summary>
     public static partial class FakeStore
     {
         private static readonly Dictionary<string, (string Price, decimal Amount)> _prices = new Dictionary<string, (string, decimal)>();
         private static bool _payNext;
-        private static int _transactions;
         public static readonly List<string> PurchaseAttempts = new List<string>();
 
         public static void SetPrice(string productId, string localizedPriceString, decimal price) => _prices[productId] = (localizedPriceString, price);
 
-        /// <summary>For tests only: the next purchase is paid (once).</summary>
         public static void PayNextPurchaseInTest() => _payNext = true;
 
         internal static ProductMetadata MetadataFor(string id)
         {
             var price = _prices.TryGetValue(id, out var p) ? p : ("$0.99", 0.99m);
-            return new ProductMetadata { localizedPriceString = price.Item1, localizedPrice = price.Item2, localizedTitle = id, isoCurrencyCode = "USD" };
+            return new ProductMetadata { localizedPriceString = price.Item1, localizedPrice = price.Item2, localizedTitle = id };
         }
 
         internal static void ResetState()
@@ -146,8 +132,6 @@ namespace UnityEngine.Purchasing
             private readonly IStoreListener _listener;
             public Controller(IStoreListener listener, ProductCollection products) { _listener = listener; this.products = products; }
             public ProductCollection products { get; }
-            public void InitiatePurchase(string productId) => InitiatePurchase(products.WithID(productId));
-            public void ConfirmPendingPurchase(Product product) { }
 
             public void InitiatePurchase(Product product)
             {
@@ -162,8 +146,7 @@ namespace UnityEngine.Purchasing
                         _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                         return;
                     }
-                    product.transactionID = "T" + ++_transactions;
-                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
+                    product.hasReceipt = true;
                     _listener.ProcessPurchase(new PurchaseEventArgs(product));
                 });
             }

@@ -7,7 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>Maps world to screen with the camera's position and rotation (orthographic or perspective); Render draws nothing but fills a target texture with the background colour and sends OnPostRender.</summary>
     public partial class Camera : Behaviour
     {
         private float? _aspect;
@@ -62,7 +61,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 
     public partial class SpriteRenderer : Renderer
@@ -71,13 +69,9 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public partial class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public partial class Texture : Object
@@ -88,7 +82,6 @@ namespace UnityEngine
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
-    /// <summary>Holds a uniform colour: what a camera with no rendering leaves in it.</summary>
     public partial class RenderTexture : Texture
     {
         internal Color _content = Color.clear;
@@ -98,7 +91,6 @@ namespace UnityEngine
         public void Release() { }
     }
 
-    /// <summary>Pixels kept in an array, row 0 at the bottom as in the engine. EncodeToPNG writes a real PNG (8-bit RGBA); LoadImage reads such PNGs.</summary>
     public partial class Texture2D : Texture
     {
         private Color[] _pixels;
@@ -131,7 +123,6 @@ namespace UnityEngine
             _pixels = (Color[])colors.Clone();
         }
 
-        /// <summary>Reads from RenderTexture.active, else from the screen as the rendering camera (or none: black) left it.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
             var color = RenderTexture.active?._content ?? Camera.current?.backgroundColor ?? Color.black;
@@ -163,47 +154,28 @@ namespace UnityEngine
             return png.ToArray();
         }
 
+        // Reads the PNGs EncodeToPNG writes (8-bit RGBA, no filter).
         public bool LoadImage(byte[] data, bool markNonReadable = false)
         {
             try
             {
-                int w = 0, h = 0;
                 var idat = new MemoryStream();
-                for (var pos = 8; pos < data.Length;)
+                for (var pos = 8; pos < data.Length; pos += ReadInt(data, pos) + 12)
                 {
-                    var length = ReadInt(data, pos);
                     var type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
-                    if (type == "IHDR")
-                    {
-                        w = ReadInt(data, pos + 8);
-                        h = ReadInt(data, pos + 12);
-                        if (data[pos + 16] != 8 || data[pos + 17] != 6) return false;
-                    }
-                    if (type == "IDAT") idat.Write(data, pos + 8, length);
-                    pos += length + 12;
+                    if (type == "IHDR") Resize(ReadInt(data, pos + 8), ReadInt(data, pos + 12));
+                    if (type == "IDAT") idat.Write(data, pos + 8, ReadInt(data, pos));
                 }
                 var raw = new MemoryStream();
                 idat.Position = 0;
                 using (var z = new ZLibStream(idat, CompressionMode.Decompress)) z.CopyTo(raw);
-                var bytes = raw.ToArray();
-                var stride = w * 4;
-                var prev = new byte[stride];
-                Resize(w, h);
-                for (var row = 0; row < h; row++)
-                {
-                    var filter = bytes[row * (stride + 1)];
-                    var line = new byte[stride];
-                    Array.Copy(bytes, row * (stride + 1) + 1, line, 0, stride);
-                    for (var i = 0; i < stride; i++)
+                var b = raw.ToArray();
+                for (var row = 0; row < height; row++)
+                    for (var x = 0; x < width; x++)
                     {
-                        int a = i >= 4 ? line[i - 4] : 0, b = prev[i], c = i >= 4 ? prev[i - 4] : 0;
-                        var p = a + b - c;
-                        var paeth = Math.Abs(p - a) <= Math.Abs(p - b) && Math.Abs(p - a) <= Math.Abs(p - c) ? a : Math.Abs(p - b) <= Math.Abs(p - c) ? b : c;
-                        line[i] = (byte)(line[i] + (filter == 1 ? a : filter == 2 ? b : filter == 3 ? (a + b) / 2 : filter == 4 ? paeth : 0));
+                        var i = row * (width * 4 + 1) + 1 + x * 4;
+                        _pixels[(height - 1 - row) * width + x] = new Color(b[i] / 255f, b[i + 1] / 255f, b[i + 2] / 255f, b[i + 3] / 255f);
                     }
-                    for (var x = 0; x < w; x++) _pixels[(h - 1 - row) * w + x] = new Color(line[x * 4] / 255f, line[x * 4 + 1] / 255f, line[x * 4 + 2] / 255f, line[x * 4 + 3] / 255f);
-                    prev = line;
-                }
                 return true;
             }
             catch (Exception)
@@ -246,7 +218,6 @@ namespace UnityEngine
         public bool IsName(string name) => _name == name;
     }
 
-    /// <summary>Records parameters and triggers; <see cref="TriggerStates"/> (set by the host as the controller asset would) names the state a trigger enters, whose normalizedTime then grows by Time over <see cref="StateLength"/>.</summary>
     public partial class Animator : Behaviour
     {
         private string _state = "";
@@ -283,7 +254,6 @@ namespace UnityEngine
         public float length { get; set; } = 1f;
     }
 
-    /// <summary>Play state only: isPlaying and time follow Time while a clip plays; one-shots are recorded.</summary>
     public partial class AudioSource : Behaviour
     {
         private float? _startTime;

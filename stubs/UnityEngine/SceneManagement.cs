@@ -10,16 +10,11 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
     }
 
-    /// <summary>
-    /// LoadScene takes effect at the end of the current frame (or at the start of the next Tick when called outside
-    /// one): the objects not marked DontDestroyOnLoad are destroyed, then the builder runs inside EngineLoop.Build.
-    /// </summary>
     public static partial class SceneManager
     {
         private static readonly List<(string Name, Action Builder)> _scenes = new List<(string, Action)>();
         private static Scene _active = new Scene { name = "", buildIndex = -1 };
 
-        /// <summary>Build index = registration order.</summary>
         public static void Register(string name, Action builder)
         {
             var index = _scenes.FindIndex(s => s.Name == name);

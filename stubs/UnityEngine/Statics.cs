@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    /// <summary>Advanced by <see cref="EngineLoop.Tick"/>.</summary>
     public static partial class Time
     {
         private static float _deltaTime;
@@ -15,18 +14,14 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : _deltaTime;
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static bool inFixedTimeStep { get; internal set; }
 
         internal static void Advance(float dt)
         {
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
             _deltaTime = dt * timeScale;
             time += _deltaTime;
             frameCount++;
@@ -34,7 +29,7 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            time = _deltaTime = unscaledDeltaTime = unscaledTime = fixedTime = _fixedAccumulator = 0f;
+            time = _deltaTime = unscaledDeltaTime = _fixedAccumulator = 0f;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;
@@ -52,10 +47,8 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    /// <summary>The state the host sets (Press/Release/Set... methods); the "Down"/"Up" flags last until the end of the next frame.</summary>
     public static partial class Input
     {
         private static readonly HashSet<int> _buttons = new HashSet<int>(), _buttonsDown = new HashSet<int>(), _buttonsUp = new HashSet<int>();
@@ -65,7 +58,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount => _touches.Length;
-        public static Touch[] touches => (Touch[])_touches.Clone();
         public static Touch GetTouch(int index) => _touches[index];
         public static bool GetMouseButton(int button) => _buttons.Contains(button);
         public static bool GetMouseButtonDown(int button) => _buttonsDown.Contains(button);
@@ -101,25 +93,17 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static float dpi => 160f;
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
-        internal static void ResetState() => SetResolution(1280, 720, true);
     }
 
     public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-    /// <summary>
-    /// Paths come from TELTEZO_PERSISTENT_DATA_PATH / TELTEZO_STREAMING_ASSETS_PATH, else the user's local data
-    /// folder + "TelteZo" and AppContext.BaseDirectory + "StreamingAssets"; <see cref="SetDataPaths"/> overrides them.
-    /// </summary>
     public static partial class Application
     {
         private static string _persistentDataPath, _streamingAssetsPath;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static bool QuitRequested { get; private set; }
-        public static string version => "1.0";
 
         public static RuntimePlatform platform =>
             RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer
@@ -145,7 +129,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>For the host and tests: null leaves a path to its setting or default.</summary>
         public static void SetDataPaths(string persistentDataPath, string streamingAssetsPath)
         {
             _persistentDataPath = persistentDataPath;
@@ -168,7 +151,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Writes to standard error and keeps the messages in <see cref="Messages"/>.</summary>
     public static partial class Debug
     {
         public static readonly List<string> Messages = new List<string>();
@@ -187,7 +169,6 @@ namespace UnityEngine
         internal static void ResetState() { lock (Messages) Messages.Clear(); }
     }
 
-    /// <summary>Kept in the file PlayerPrefs.txt under persistentDataPath (one "type key value" line per key, escaped), written on each change.</summary>
     public static partial class PlayerPrefs
     {
         private static Dictionary<string, object> _values;
@@ -236,23 +217,16 @@ namespace UnityEngine
             File.WriteAllLines(FilePath, lines);
         }
 
-        /// <summary>Forgets the cache; the next access reads the file again.</summary>
         internal static void ResetState() => _values = null;
     }
 
     public static partial class QualitySettings
     {
         private static int _level = 3;
-        public static string[] names => new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         public static int GetQualityLevel() => _level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => _level = Mathf.Clamp(index, 0, names.Length - 1);
-        internal static void ResetState() => _level = 3;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => _level = index;
     }
 
-    /// <summary>
-    /// No art ships: Load returns what the host registered under the path, else a blank placeholder of the asked
-    /// type (a prefab GameObject with a RectTransform, an empty Sprite, Texture2D, AudioClip...), the same one each time.
-    /// </summary>
     public static partial class Resources
     {
         private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
@@ -260,7 +234,7 @@ namespace UnityEngine
         public static void Register(string path, Object asset) => _assets[Normalize(path)] = asset;
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(GameObject));
+        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -298,8 +272,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed partial class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
     }
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -58,28 +56,13 @@ namespace UnityEngine
 
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
         public bool IsChildOf(Transform p) => this == p || (_parent != null && _parent.IsChildOf(p));
 
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        /// <summary>Child by name, or by a path of names separated by '/'; inactive children too.</summary>
         public Transform Find(string n)
         {
             var t = this;
@@ -111,11 +94,6 @@ namespace UnityEngine
             EngineLoop.RefreshTree(gameObject);
         }
 
-        public void DetachChildren()
-        {
-            foreach (var c in _children.ToList()) c.SetParent(null);
-        }
-
         internal void MoveHierarchyTo(Transform other)
         {
             other._parent = _parent;
@@ -128,7 +106,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The rect is sizeDelta widened by the parent's size between the anchors; anchoredPosition is the local x/y.</summary>
     public partial class RectTransform : Transform
     {
         private Vector2 _sizeDelta = new Vector2(100, 100);

@@ -52,7 +52,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 
-    /// <summary>The host sets <see cref="PointerOverUI"/> when a press lands on a UI element.</summary>
     public partial class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
@@ -100,12 +99,11 @@ namespace UnityEngine.UI
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
-            normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f),
-            selectedColor = new Color(0.96f, 0.96f, 0.96f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1f, fadeDuration = 0.1f
+            normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, selectedColor = Color.white,
+            disabledColor = Color.white, colorMultiplier = 1f, fadeDuration = 0.1f
         };
     }
 
-    /// <summary>Changing interactable, and a tap, go through DoStateTransition as in the engine.</summary>
     public partial class Selectable : UIBehaviour
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
@@ -130,7 +128,6 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable() => _interactable;
         protected virtual void DoStateTransition(SelectionState state, bool instant) { }
 
-        /// <summary>A tap: pressed, then normal; true when it reaches the element (active and interactable).</summary>
         protected bool Tap()
         {
             if (!IsActive() || !IsInteractable()) return false;
@@ -165,29 +162,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (Tap()) isOn = !isOn; }
     }
 
-    public partial class Slider : Selectable
-    {
-        public partial class SliderEvent : UnityEvent<float> { }
-        private float _value;
-        private SliderEvent _onValueChanged = new SliderEvent();
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
-        public SliderEvent onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
-
-        public float value
-        {
-            get => _value;
-            set
-            {
-                var v = Mathf.Clamp(wholeNumbers ? Mathf.RoundToInt(value) : value, minValue, maxValue);
-                if (v == _value) return;
-                _value = v;
-                _onValueChanged.Invoke(v);
-            }
-        }
-    }
-
     public partial class RectOffset
     {
         public int left { get; set; }
@@ -217,14 +191,12 @@ namespace TMPro
     public partial class TMP_Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public float fontSize { get; set; } = 36f;
     }
 
     public partial class TextMeshProUGUI : TMP_Text { }
 
     public partial class TextMeshPro : TMP_Text { }
 
-    /// <summary>The host types through <see cref="text"/> (onValueChanged) and ends with <see cref="SubmitText"/> (onEndEdit).</summary>
     public partial class TMP_InputField : Selectable
     {
         public partial class OnChangeEvent : UnityEvent<string> { }
