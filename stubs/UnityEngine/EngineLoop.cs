@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop (plain, no rendering/physics): the host drives frames, lifecycle messages and coroutines (helpers' ENGINE_API.md).
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -17,7 +18,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<(MonoBehaviour Owner, string Method, float Rate, int Frame, float[] Next)> _invokes = new List<(MonoBehaviour, string, float, int, float[])>();
         private static readonly List<(Object Target, float Time)> _pendingDestroys = new List<(Object, float)>();
-        private static readonly Queue<Action> _posted = new Queue<Action>();
+        private static readonly ConcurrentQueue<Action> _posted = new ConcurrentQueue<Action>();
         private static readonly List<MonoBehaviour> _dirty = new List<MonoBehaviour>();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
         private static int _buildDepth;
@@ -109,7 +110,7 @@ namespace UnityEngine
 
         private static void RunPending()
         {
-            for (var n = _posted.Count; n > 0; n--) Guard(_posted.Dequeue());
+            for (var n = _posted.Count; n > 0 && _posted.TryDequeue(out var action); n--) Guard(action);
             foreach (var d in _pendingDestroys.Where(d => d.Time <= Time.time).ToList())
             {
                 _pendingDestroys.Remove(d);
