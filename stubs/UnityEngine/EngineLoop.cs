@@ -94,7 +94,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in _objects.Where(o => o.transform.parent == null).ToList()) Guard(() => DestroyNow(go));
+            var rethrow = RethrowExceptions;
+            RethrowExceptions = false;
+            try { _objects.Where(o => o.transform.parent == null).ToList().ForEach(DestroyNow); }
+            finally { RethrowExceptions = rethrow; }
             _objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _pendingDestroys.Clear();
             _posted.Clear(); _dirty.Clear(); Errors.Clear();
             _buildDepth = 0;
