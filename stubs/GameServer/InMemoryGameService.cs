@@ -1,0 +1,212 @@
+// Stands in for the game server's logic: players, divisions, best drives and their transforms, kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TelteZo.CoreObjects;
+using TelteZo.CoreObjects.Divisioning;
+using TelteZo.CoreObjects.Drives;
+using TelteZo.CoreObjects.Players;
+using TelteZo.Server.Interfaces;
+
+namespace TelteZo.Stubs.GameServer
+{
+    public class InMemoryGameService : IGameService
+    {
+        private readonly Dictionary<int, Player> _players = new Dictionary<int, Player>();
+        private readonly Dictionary<(int PlayerId, int DivisionId), Drive> _bestDrives = new Dictionary<(int PlayerId, int DivisionId), Drive>();
+        private int _lastPlayerId;
+        private int _lastDriveId;
+
+        public InMemoryGameService() : this(CreateDivisions(DateTime.UtcNow.AddDays(7)))
+        {
+        }
+
+        public InMemoryGameService(List<Division> divisions)
+        {
+            Divisions = divisions;
+        }
+
+        /// <summary>
+        /// Ordered from the lowest division (id 1) up.
+        /// </summary>
+        public List<Division> Divisions { get; }
+
+        public static List<Division> CreateDivisions(DateTime nextShareTime)
+        {
+            var names = new[] { "Euclidea", "Pythagora", "Archimedia", "Keplera", "Newtonia" };
+            return names.Select((name, i) => new Division
+            {
+                Id = i + 1,
+                Name = name,
+                NextShareTime = nextShareTime,
+                PractiseModePrice = i == 0 ? 0 : 5 << (i - 1),
+                RewardConfiguration = new DivisionRewardConfiguration
+                {
+                    RewardOfFirst = 50 << i, RewardOfSecond = 20 << i, RewardOfThird = 10 << i, RewardOfFourth = 5 << i
+                }
+            }).ToList();
+        }
+
+        public int CreatePlayerAndReturnId(string name)
+        {
+            var player = new Player { Id = ++_lastPlayerId, Name = name, Division = Divisions[0], RemainingRacesInCurrentShare = Player.DefaultCountOfRacesInShare };
+            _players[player.Id] = player;
+            return player.Id;
+        }
+
+        public StartupData GetStartupData(int playerId)
+        {
+            var player = FindPlayer(playerId);
+            return new StartupData(Divisions, InDivision(player, player.Division.Id));
+        }
+
+        /// <summary>
+        /// The top three of the division and the player with up to two neighbours on each side.
+        /// </summary>
+        public DivisionInfo GetDivisionInfo(int playerId, int divisionId)
+        {
+            var self = InDivision(FindPlayer(playerId), divisionId);
+            var ranked = Rank(divisionId);
+            var position = ranked.Contains(self) ? ranked.IndexOf(self) : ranked.Count;
+            return new DivisionInfo
+            {
+                Division = FindDivision(divisionId),
+                TopPlayers = ranked.Take(3).ToList(),
+                OverviewPlayers = ranked.Skip(Math.Max(0, position - 2)).Take(position - Math.Max(0, position - 2) + 3).ToList(),
+                Self = self
+            };
+        }
+
+        /// <summary>
+        /// The players whose best drives in the division are nearest to the player's own; without a
+        /// drive of its own the player gets the slowest ones.
+        /// </summary>
+        public List<Player> GetOpponentsForPlayer(int playerId, int divisionId, int opponentCount)
+        {
+            var ownTime = InDivision(FindPlayer(playerId), divisionId).BestDrive?.ElapsedTime;
+            return Rank(divisionId).Where(p => p.Id != playerId)
+                .OrderBy(p => ownTime == null ? -p.Ranking : Math.Abs((p.BestDrive.ElapsedTime - ownTime.Value).Ticks))
+                .Take(opponentCount).ToList();
+        }
+
+        /// <summary>
+        /// Keeps the player's drive when it beats the stored best of the division, then ranks the
+        /// division by elapsed time: advancing takes the top 5 %, dropping the bottom 5 %.
+        /// </summary>
+        public PostDriveData CalculateAndSavePostBuildDataOfDrive(Division division, Player player, List<int> idsOfAllParticipants)
+        {
+            var stored = SavePlayer(player);
+            var key = (stored.Id, division.Id);
+            _bestDrives.TryGetValue(key, out var bestDrive);
+            var isNewBest = player.BestDrive != null && player.BestDrive.IsBetterThan(bestDrive);
+            if (isNewBest)
+            {
+                player.BestDrive.Id = ++_lastDriveId;
+                _bestDrives[key] = player.BestDrive;
+            }
+
+            var storedDivision = FindDivision(division.Id);
+            var times = Rank(division.Id).Select(p => p.BestDrive.ElapsedTime).ToList();
+            storedDivision.TimeLimitsAreCalculated = times.Count >= 2;
+            if (storedDivision.TimeLimitsAreCalculated)
+            {
+                storedDivision.AdvanceLimitTime = times[(int)Math.Floor((times.Count - 1) * 0.05)];
+                storedDivision.DropLimitTime = times[(int)Math.Ceiling((times.Count - 1) * 0.95)];
+            }
+
+            if (isNewBest && player.BestDrive.IsBetterThan(storedDivision.AllTimeBestDrive))
+            {
+                storedDivision.AllTimeBestDrive = player.BestDrive;
+                storedDivision.NameOfAllTimeBestPlayer = stored.Name;
+            }
+
+            return new PostDriveData
+            {
+                UpdatedPlayer = InDivision(stored, division.Id),
+                AllParticipantsWithRecalculatedRankings = idsOfAllParticipants
+                    .Select(id => _players.TryGetValue(id, out var participant) ? InDivision(participant, division.Id) : new Player { Id = id }).ToList(),
+                DivisionWithRecalculatedTimeLimits = storedDivision
+            };
+        }
+
+        public void InsertTransformSnapshotsToDrive(int driveId, List<TransformSnapshot> transforms)
+        {
+            _bestDrives.Values.Single(d => d.Id == driveId).Transforms = transforms;
+        }
+
+        public void DropToLowerDivision(Player player, Division divisionToDrop)
+        {
+            var stored = FindPlayer(player.Id);
+            if (divisionToDrop.Id >= stored.Division.Id)
+            {
+                throw new InvalidOperationException($"Division {divisionToDrop.Id} is not below division {stored.Division.Id}.");
+            }
+
+            stored.Division = FindDivision(divisionToDrop.Id);
+        }
+
+        public void SavePrimitivePropertiesOfPlayer(Player player)
+        {
+            SavePlayer(player);
+        }
+
+        public bool Ping()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// A player the server has not seen (an offline one, say) is kept under the id it brings.
+        /// </summary>
+        private Player SavePlayer(Player player)
+        {
+            if (!_players.TryGetValue(player.Id, out var stored))
+            {
+                _players[player.Id] = stored = new Player { Id = player.Id, Division = FindDivision(player.Division?.Id ?? 1) };
+            }
+
+            stored.Name = player.Name;
+            stored.RemainingRacesInCurrentShare = player.RemainingRacesInCurrentShare;
+            return stored;
+        }
+
+        /// <summary>
+        /// The division's players with a best drive there, fastest first, with their rankings set.
+        /// </summary>
+        private List<Player> Rank(int divisionId)
+        {
+            var ranked = _bestDrives.Where(d => d.Key.DivisionId == divisionId).OrderBy(d => d.Value.ElapsedTime)
+                .Select(d => _players[d.Key.PlayerId]).ToList();
+            for (var i = 0; i < ranked.Count; i++)
+            {
+                ranked[i].BestDrive = _bestDrives[(ranked[i].Id, divisionId)];
+                ranked[i].Ranking = i + 1;
+                ranked[i].RelativeRanking = ranked.Count == 1 ? 1d : (ranked.Count - 1 - i) / (double)(ranked.Count - 1);
+            }
+
+            return ranked;
+        }
+
+        private Player InDivision(Player player, int divisionId)
+        {
+            if (!Rank(divisionId).Contains(player))
+            {
+                player.BestDrive = null;
+                player.Ranking = 0;
+                player.RelativeRanking = 0;
+            }
+
+            return player;
+        }
+
+        private Player FindPlayer(int playerId)
+        {
+            return _players.TryGetValue(playerId, out var player) ? player : throw new KeyNotFoundException($"No player has the id {playerId}.");
+        }
+
+        private Division FindDivision(int divisionId)
+        {
+            return Divisions.Single(d => d.Id == divisionId);
+        }
+    }
+}
