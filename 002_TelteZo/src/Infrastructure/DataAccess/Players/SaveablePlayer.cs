@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using TelteZo.CoreObjects.Divisioning;
 using TelteZo.CoreObjects.Drives;
 using TelteZo.CoreObjects.Players;
-using TelteZo.Infrastructure.DataAccess.SQLite;
+using SQLite;
 
 namespace TelteZo.Infrastructure.DataAccess.Players
 {

@@ -6,7 +6,7 @@ using TelteZo.Domain.Upgrades;
 using TelteZo.Domain.Upgrades.Creating.Configuration;
 using TelteZo.Domain.Upgrades.Creating.UpgradeColumnFactories;
 using TelteZo.Infrastructure.DataAccess.Common;
-using TelteZo.Infrastructure.DataAccess.SQLite;
+using SQLite;
 
 namespace TelteZo.Infrastructure.DataAccess.Shop
 {

@@ -1,6 +1,6 @@
 using System;
 using TelteZo.Domain.Upgrades;
-using TelteZo.Infrastructure.DataAccess.SQLite;
+using SQLite;
 
 namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TelteZo.Domain.Upgrades;
 using TelteZo.Infrastructure.DataAccess.Common;
-using TelteZo.Infrastructure.DataAccess.SQLite;
+using SQLite;
 
 namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
 {
