@@ -84,7 +84,7 @@ namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
         /// </summary>
         private PendingUpgrade GetPendingUpgrade(Upgrade upgrade)
         {
-            PendingUpgrade pendingUpgrade = CurrentConnection.Table<PendingUpgrade>().FirstOrDefault(p => p.MatchesToUpgrade(upgrade));
+            PendingUpgrade pendingUpgrade = CurrentConnection.Table<PendingUpgrade>().ToList().FirstOrDefault(p => p.MatchesToUpgrade(upgrade));
             return pendingUpgrade;
         }
 
