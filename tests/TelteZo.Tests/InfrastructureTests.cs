@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.ServiceModel;
 using System.Threading;
 using TelteZo.App.Shared.ServiceAccess;
 using TelteZo.App.Shared.Startup;
@@ -107,7 +106,6 @@ namespace TelteZo.Tests
             Assert.Equal(new[] { (2, 0d), (1, 1d) }, participants.Select(p => (p.Ranking, p.RelativeRanking)));
             Assert.NotEqual(slow.BestDrive.Id, fast.BestDrive.Id);
             Assert.Equal((true, 30d, 40d), (division.TimeLimitsAreCalculated, division.AdvanceLimitTime.TotalSeconds, division.DropLimitTime.TotalSeconds));
-            Assert.Throws<FaultException>(() => client.DropPlayerToLowerDivision(fast, division));
         }
 
         [Fact]

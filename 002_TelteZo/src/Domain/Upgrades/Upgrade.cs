@@ -40,6 +40,9 @@ namespace TelteZo.Domain.Upgrades
 
         public abstract void ApplyTo(ComponentLevels componentLevels);
 
+        /// <summary>
+        /// The whole duration until the upgrade is bought.
+        /// </summary>
         public TimeSpan GetRemainingTime(DateTime utcNow)
         {
             if (StartTime == null)
