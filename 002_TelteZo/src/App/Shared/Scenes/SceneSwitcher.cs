@@ -1,0 +1,30 @@
+using TelteZo.App.Shared.Startup;
+using TelteZo.CoreObjects.Divisioning;
+using UnityEngine.SceneManagement;
+
+namespace TelteZo.App.Shared.Scenes
+{
+    /// <summary>
+    /// Loads the game scene for a division chosen in the main menu, and the main menu again.
+    /// </summary>
+    public class SceneSwitcher
+    {
+        public const string MainMenuSceneName = "MainMenu";
+        public const string GameSceneName = "Game";
+
+        public SceneSwitcher()
+        {
+        }
+
+        public void SwitchToGameScene(Division division)
+        {
+            StaticGameDataContainer.SelectedDivision = division;
+            SceneManager.LoadScene(GameSceneName);
+        }
+
+        public void SwitchToMainMenuScene()
+        {
+            SceneManager.LoadScene(MainMenuSceneName);
+        }
+    }
+}
