@@ -1,4 +1,3 @@
-using TelteZo.App.Shared.ServiceAccess;
 using TelteZo.CoreObjects.Players;
 using TelteZo.Infrastructure.DataAccess.Players;
 using UnityEngine.Advertisements;
@@ -7,7 +6,7 @@ namespace TelteZo.App.Shared.Ads
 {
     /// <summary>
     /// Rewarded videos: a video watched to the end gives the player stars, which are then saved
-    /// locally and on the server.
+    /// locally (stars are kept on the device only).
     /// </summary>
     public class VoluntaryAdManager
     {
@@ -15,14 +14,12 @@ namespace TelteZo.App.Shared.Ads
         private const string RewardedVideoPlacementId = "rewardedVideo";
 
         private readonly IPlayerDataService _playerDataService;
-        private readonly ITaskedGameServiceClient _taskedGameServiceClient;
         private Player _playerOfCurrentAd;
 
 
-        public VoluntaryAdManager(IPlayerDataService playerDataService, ITaskedGameServiceClient taskedGameServiceClient)
+        public VoluntaryAdManager(IPlayerDataService playerDataService)
         {
             _playerDataService = playerDataService;
-            _taskedGameServiceClient = taskedGameServiceClient;
         }
 
 
@@ -47,7 +44,6 @@ namespace TelteZo.App.Shared.Ads
             }
 
             _playerDataService.SavePlayer(_playerOfCurrentAd);
-            _taskedGameServiceClient.BeginSavePrimitivePropertiesOfPlayer(_playerOfCurrentAd);
             _playerOfCurrentAd = null;
         }
 
