@@ -1,3 +1,4 @@
+using TelteZo.App.Game.Building.Persistence;
 using TelteZo.App.Shared.Startup;
 using TelteZo.CoreObjects.Divisioning;
 using UnityEngine.SceneManagement;
@@ -13,8 +14,18 @@ namespace TelteZo.App.Shared.Scenes
         public const string MainMenuSceneName = "MainMenu";
         public const string GameSceneName = "Game";
 
+        private readonly DivisionComponentsPersistentHandler _divisionComponentsPersistentHandler;
+
         public SceneSwitcher()
         {
+        }
+
+        /// <summary>
+        /// The game scene's: the build of its division is saved before the scene is left.
+        /// </summary>
+        public SceneSwitcher(DivisionComponentsPersistentHandler divisionComponentsPersistentHandler)
+        {
+            _divisionComponentsPersistentHandler = divisionComponentsPersistentHandler;
         }
 
         public void SwitchToGameScene(Division division)
@@ -32,6 +43,11 @@ namespace TelteZo.App.Shared.Scenes
 
         private void LeaveScene()
         {
+            if (_divisionComponentsPersistentHandler != null)
+            {
+                _divisionComponentsPersistentHandler.SaveCurrentStateOfRepository();
+            }
+
             if (StaticGameDataContainer.Player != null)
             {
                 StaticGameDataContainer.Player.DeleteListenersFromEvents();
