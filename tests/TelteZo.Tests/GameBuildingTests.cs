@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -40,58 +41,25 @@ namespace TelteZo.Tests
 {
     public class GameBuildingTests : IDisposable
     {
-        class FakeBuildingUI : IBuildingUI
+        // Stands in for a screen: the last value each member was given, the handlers of each event.
+        public class Fake : DispatchProxy
         {
-            public event EventHandler StartRacingRequested, StartPractisingRequested, RemoveSelectedComponentRequested, StartAddingWheelRequested,
-                ToggleGridRequested, BuyMoreRacesRequested, EnableBuildRequested, DisableBuildRequested, Enabled, Disabled;
-            public event EventHandler<SelectedConnectionMaterialChangedEventArgs> SelectedConnectionMaterialChanged;
-            public int Wheels, Springs, Mass;
-            public bool RemoveVisible;
-            public bool IsEnabled => true;
-            public bool FunctionalityIsEnabled { set { } }
-            public bool RemovePartButtonIsVisible { set => RemoveVisible = value; }
-            public bool GoButtonIsVisible { set { } }
-            public bool GoButtonIsEnabled { set { } }
-            public bool PractiseButtonIsEnabled { set { } }
-            public bool BuyMoreRacesButtonIsEnabled { set { } }
-            public void SetWheelCount(int count) => Wheels = count;
-            public void SetSpringCount(int count) => Springs = count;
-            public void SetMass(int mass) => Mass = mass;
-            public void ShowUpgradeNote() { }
-            public void ShowPassedQualificationNote() { }
-            public void ShowRateMessageBox() { }
-            public void ShowChangedToOfflineNote() { }
-            public void ShowRemainingRacesLowWarning() { }
-            public void ShowZeroRacesHelpText(bool show) { }
-            public void SetMoney(Money playerMoney) { }
-            public void SetStarCount(int count) { }
-            public void SetRemainingRaceCount(int count) { }
-            public void UpdateRemainingTime(TimeSpan remainingTime) { }
+            public readonly Dictionary<string, object> Last = new Dictionary<string, object>();
 
-            public void Raise(string name) =>
-                ((EventHandler)GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this))?.Invoke(this, EventArgs.Empty);
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == "get_IsEnabled") return true;
+                if (args.Length == 1) Last[method.Name] = method.Name.StartsWith("add_") ? Delegate.Combine(Last.GetValueOrDefault(method.Name) as Delegate, (Delegate)args[0]) : args[0];
+                return null;
+            }
 
-            public void SelectMaterial(ConnectionMaterial material) =>
-                SelectedConnectionMaterialChanged?.Invoke(this, new SelectedConnectionMaterialChangedEventArgs(material));
+            public void Raise(string name, EventArgs args = null) => ((Delegate)Last["add_" + name]).DynamicInvoke(this, args ?? EventArgs.Empty);
         }
 
-        class SilentAudio : IGameAudioPlayer
-        {
-            public void PlayPivotBuildingSound() { }
-            public void PlayWheelBuildingSound() { }
-            public void PlayComponentRemovedSound() { }
-            public void PlayConsumeStarSound() { }
-            public void PlayTapSound() { }
-            public void StartGameMusic() { }
-            public void StopGameMusic() { }
-        }
-
-        /// <summary>
-        /// The building part of the game scene, wired as the composition root does, updated in the router's order.
-        /// </summary>
+        // The building part of the game scene, wired as the composition root does, updated in the router's order.
         class BuildScene
         {
-            public readonly FakeBuildingUI UI = new FakeBuildingUI();
+            public readonly Fake UI = (Fake)(object)DispatchProxy.Create<IBuildingUI, Fake>();
             public readonly BuildComponentRepository Repository = new BuildComponentRepository(new MarvinPivotPositionProvider());
             public readonly DivisionComponentsPersistentHandler Persistence;
             public readonly ComponentSelection Selection;
@@ -107,39 +75,24 @@ namespace TelteZo.Tests
                 var tutorial = new GameObject("Tutorial").AddComponent<TutorialObjectContainer>();
                 var switcher = new GameObject("Switcher").AddComponent<GameUISwitcher>();
                 var mass = new GameObject("Mass").AddComponent<MassConfiguration>();
-                EngineLoop.Build(() =>
+                (mass.MarvinMass, mass.PivotMass, mass.WheelMass, mass.SteelMassPerUnit) = (50, 2, 5, 0.1);
+                _camera = new GameObject("BuildingCamera").AddComponent<Camera>();
+                _camera.transform.position = new Vector3(0, 0, -10);
+                _area = (RectTransform)new GameObject("BuildArea", typeof(RectTransform)).transform;
+                (_area.localScale, _area.sizeDelta) = (Vector3.one * 0.01f, new Vector2(900, 450));
+                parents.ComponentParentObject = Parts = new GameObject("Parts");
+                Parts.transform.SetParent(_area, false);
+                tutorial.AddWheelButtonTransform = (AddWheelButton = new GameObject("AddWheelButton")).transform;
+                tutorial.FingerObjectPrefab = EngineLoop.NewPrefab("Finger");
+                typeof(GameUISwitcher).GetFields().ToList().ForEach(f => f.SetValue(switcher, new GameObject(f.Name)));
+                typeof(PrefabContainer).GetFields().ToList().ForEach(f => f.SetValue(prefabs, EngineLoop.NewPrefab(f.Name, go =>
                 {
-                    _camera = new GameObject("BuildingCamera").AddComponent<Camera>();
-                    _camera.transform.position = new Vector3(0, 0, -10);
-                    _area = (RectTransform)new GameObject("BuildArea", typeof(RectTransform)).transform;
-                    _area.localScale = Vector3.one * 0.01f;
-                    _area.sizeDelta = new Vector2(900, 450);
-                    Parts = new GameObject("Parts");
-                    Parts.transform.SetParent(_area, false);
-                    AddWheelButton = new GameObject("AddWheelButton");
-                    foreach (var field in typeof(PrefabContainer).GetFields())
-                    {
-                        field.SetValue(prefabs, EngineLoop.NewPrefab(field.Name, go =>
-                        {
-                            var ring = new GameObject("Selector");
-                            ring.transform.SetParent(go.transform);
-                            ring.AddComponent<SelectorComponent>().SelectorRenderer = ring.AddComponent<SpriteRenderer>();
-                        }));
-                    }
-                    foreach (var field in typeof(GameUISwitcher).GetFields())
-                    {
-                        field.SetValue(switcher, new GameObject(field.Name));
-                    }
-                    parents.ComponentParentObject = Parts;
-                    tutorial.AddWheelButtonTransform = AddWheelButton.transform;
-                    tutorial.FingerObjectPrefab = EngineLoop.NewPrefab("Finger");
-                    mass.MarvinMass = 50;
-                    mass.PivotMass = 2;
-                    mass.WheelMass = 5;
-                    mass.SteelMassPerUnit = 0.1;
-                });
+                    var ring = new GameObject("Selector");
+                    ring.transform.SetParent(go.transform);
+                    ring.AddComponent<SelectorComponent>().SelectorRenderer = ring.AddComponent<SpriteRenderer>();
+                })));
 
-                var audio = new SilentAudio();
+                var audio = DispatchProxy.Create<IGameAudioPlayer, Fake>();
                 var levels = player.ComponentLevels;
                 var solver = new ComponentsInPositionSolver(Repository);
                 var grid = new BuildingGrid();
@@ -152,12 +105,13 @@ namespace TelteZo.Tests
                     new WheelPlacingStrategy(() => new WheelBuilder(Repository, validator, audio)));
                 var input = new SimulatableInputProvider(new BuildAreaInputProvider(new MouseInputProvider(), _area, _camera));
                 var sessions = new PressingSessionManager(input);
-                var pressing = new ComponentPressingManager(input, sessions, picker, _area, UI);
+                var view = (IBuildingUI)(object)UI;
+                var pressing = new ComponentPressingManager(input, sessions, picker, _area, view);
                 Persistence = new DivisionComponentsPersistentHandler(Repository, new BuildComponentSerializer(), division);
                 new BuildComponentListener(Repository, prefabs, parents, new BuildComponentScaleProvider(parents), new LayerOptimizer(new[] { 0, -1, 1 }.ToList()), Selection);
-                new BuildingUIController(UI, player, division, levels, Repository, Selection, pressing, sessions, picker, grid);
-                var initializer = new GameSceneInitializer(Persistence, Repository, new TutorialExecuter(tutorial, Repository), switcher, UI, player);
-                _updatables = new IUpdatable[] { pressing, sessions, initializer, input, new VisualMassUpdater(Repository, mass, UI) };
+                new BuildingUIController(view, player, division, levels, Repository, Selection, pressing, sessions, picker, grid);
+                var initializer = new GameSceneInitializer(Persistence, Repository, new TutorialExecuter(tutorial, Repository), switcher, view, player);
+                _updatables = new IUpdatable[] { pressing, sessions, initializer, input, new VisualMassUpdater(Repository, mass, view) };
             }
 
             public void Frame()
@@ -168,10 +122,8 @@ namespace TelteZo.Tests
 
             public void Press(Vector from, params Vector[] path)
             {
-                PointAt(from);
                 Input.PressMouseButton(0);
-                Frame();
-                foreach (var position in path)
+                foreach (var position in path.Prepend(from))
                 {
                     PointAt(position);
                     Frame();
@@ -215,7 +167,7 @@ namespace TelteZo.Tests
             Directory.Delete(_dataPath, true);
         }
 
-        static bool Near(Vector a, Vector b) => a.DistanceTo(b) < 0.5;
+        int Shown(string member) => (int)_scene.UI.Last[member];
 
         [Fact]
         public void PressOnPivotDrawsBarShownStretchedAndWeighed()
@@ -224,11 +176,11 @@ namespace TelteZo.Tests
 
             var bar = Assert.IsType<SteelBar>(_scene.Repository.Bars.Single());
             Assert.Same(_left, bar.Start);
-            Assert.True(Near(Free, bar.End.Position));
+            Assert.True(Free.DistanceTo(bar.End.Position) < 0.5);
             Assert.Equal(_scene.Repository.Components.Count, _scene.Parts.transform.childCount);
             var barObject = _scene.Parts.transform.Cast<Transform>().Single(t => Math.Abs(t.localScale.x - bar.Length) < 0.01);
             Assert.Equal(bar.Position.X, barObject.localPosition.x, 1);
-            Assert.Equal((int)Math.Round(50 + 3 * 2 + bar.Length * 0.1), _scene.UI.Mass);
+            Assert.Equal((int)Math.Round(50 + 3 * 2 + bar.Length * 0.1), Shown("SetMass"));
         }
 
         [Fact]
@@ -254,33 +206,33 @@ namespace TelteZo.Tests
             _scene.AddWheel(_left.Position);
             Assert.Equal(0, _scene.AddWheelButton.transform.childCount);
             _scene.AddWheel(_right.Position);
-            Assert.Equal(0, _scene.UI.Wheels);
+            Assert.Equal(0, Shown("SetWheelCount"));
 
             _scene.Press(_left.Position, Free);
             _scene.AddWheel(Free);
 
             Assert.Equal(new[] { _left, _right }, _scene.Repository.Wheels.Select(w => w.Pivot));
             Assert.DoesNotContain(_scene.Repository.Components, c => c.IsTemporary);
-            Assert.Equal(0, _scene.UI.Wheels);
+            Assert.Equal(0, Shown("SetWheelCount"));
         }
 
         [Fact]
         public void RemovingTheSelectedPivotTakesItsPartsAndUpdatesTheCounters()
         {
-            _scene.UI.SelectMaterial(ConnectionMaterial.Spring);
+            _scene.UI.Raise("SelectedConnectionMaterialChanged", new SelectedConnectionMaterialChangedEventArgs(ConnectionMaterial.Spring));
             _scene.Press(_left.Position, Free);
             _scene.AddWheel(Free);
-            Assert.Equal((1, 1), (_scene.UI.Wheels, _scene.UI.Springs));
+            Assert.Equal((1, 1), (Shown("SetWheelCount"), Shown("SetSpringCount")));
 
             var pivot = _scene.Repository.Pivots.Last();
             _scene.Press(pivot.Position);
-            Assert.True(_scene.UI.RemoveVisible);
+            Assert.Equal(true, _scene.UI.Last["set_RemovePartButtonIsVisible"]);
             Assert.True(_scene.Parts.transform.Cast<Transform>().Single(t => t.GetComponentInChildren<SpriteRenderer>().enabled).localPosition.x < -150);
 
             _scene.UI.Raise("RemoveSelectedComponentRequested");
             _scene.Frame();
 
-            Assert.Equal((2, 2, false), (_scene.UI.Wheels, _scene.UI.Springs, _scene.UI.RemoveVisible));
+            Assert.Equal((2, 2, false), (Shown("SetWheelCount"), Shown("SetSpringCount"), _scene.UI.Last["set_RemovePartButtonIsVisible"]));
             Assert.Equal(3, _scene.Parts.transform.childCount);
         }
 
@@ -300,12 +252,7 @@ namespace TelteZo.Tests
 
             Assert.Equal(expectedPartCount, scene.Repository.Components.Count);
             Assert.Equal(expectedPartCount, scene.Parts.transform.childCount);
-            if (divisionId == 1)
-            {
-                var wheel = scene.Repository.Wheels.Single();
-                Assert.True(Near(Free, wheel.Position));
-                Assert.Same(wheel.Pivot, scene.Repository.Bars.Single().End);
-            }
+            Assert.Equal(divisionId == 1, scene.Repository.Wheels.Any(w => w.Pivot == scene.Repository.Bars.Single().End && Free.DistanceTo(w.Position) < 0.5));
         }
     }
 }
