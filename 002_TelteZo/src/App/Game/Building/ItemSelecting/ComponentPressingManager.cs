@@ -3,7 +3,6 @@ using TelteZo.App.Game.Building.UI;
 using TelteZo.App.Shared.UnityInterfaces;
 using TelteZo.Domain.Game.Building.PressingStrategies;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace TelteZo.App.Game.Building.ItemSelecting
 {
@@ -68,8 +67,6 @@ namespace TelteZo.App.Game.Building.ItemSelecting
 
         private bool PressIsOnBuildArea()
         {
-            if (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject()) return false;
-
             var position = _inputProvider.GetBuildAreaRelativeInput();
             var area = _buildAreaTransform.rect;
             return position.X >= area.x && position.X <= area.x + area.width && position.Y >= area.y && position.Y <= area.y + area.height;
