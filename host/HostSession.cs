@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using TelteZo.App.Shared.Startup;
+using TelteZo.Stubs.GameServer;
 using TelteZo.UI.Game.DivisionStatistics;
 using TMPro;
 using UnityEngine;
@@ -26,7 +27,7 @@ namespace TelteZo.Host
         public const string UnreachableServiceAddress = "http://127.0.0.1:1/GameService.svc";
 
         private readonly TextWriter _out;
-        private readonly IDisposable _server;
+        private readonly GameServer _server;
         private readonly Dictionary<string, Action<string[], string>> _commands;
 
         public HostSession(bool offline, string persistentDataPath = null, TextWriter output = null)
@@ -43,7 +44,8 @@ namespace TelteZo.Host
             var address = UnreachableServiceAddress;
             if (!offline)
             {
-                _server = StartServer(out address);
+                _server = GameServer.Start();
+                address = _server.Address;
             }
             Environment.SetEnvironmentVariable("TELTEZO_SERVICE_ADDRESS", address);
 
@@ -72,6 +74,9 @@ namespace TelteZo.Host
             SceneManager.LoadScene(MainMenuScene.Name);
             EngineLoop.Tick(FrameTime);
         }
+
+        /// <summary>The server stand-in's logic, null when offline.</summary>
+        public InMemoryGameService Server => _server?.Service;
 
         public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "frames", "wait", "show" };
 
@@ -159,7 +164,7 @@ namespace TelteZo.Host
 
         private void ShowTree(GameObject go, int depth, StringBuilder text)
         {
-            if (!go.activeInHierarchy)
+            if (!go.activeInHierarchy || go.transform.localScale.x == 0)
             {
                 return;
             }
@@ -251,10 +256,6 @@ namespace TelteZo.Host
             return new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0);
         }
 
-        private static IDisposable StartServer(out string address)
-        {
-            throw new NotImplementedException();
-        }
     }
 
     public class HostException : Exception

@@ -100,9 +100,10 @@ namespace TelteZo.Host
             ui.PlanetDotsTransform = Ui("PlanetDots", ui.PlanetControls.transform).transform;
 
             ui.GoButton = Button("GoButton", t, "GO");
-            ui.UnlockPractiseButton = Button("UnlockPractiseButton", t, "Unlock practise");
+            ui.GoButton.transform.localScale = Vector3.zero;
+            ui.UnlockPractiseButton = Button("UnlockPractiseButton", t, "Unlock practise", active: false);
             ui.UnlockPractisePriceText = Text("UnlockPractisePriceText", ui.UnlockPractiseButton.transform);
-            ui.DropToDivisionButton = Button("DropToDivisionButton", t, "Drop to this division");
+            ui.DropToDivisionButton = Button("DropToDivisionButton", t, "Drop to this division", active: false);
             ui.NextDivisionGuideText = Text("NextDivisionGuideText", t, "Finish in the top 5% of your division to advance here", false).gameObject;
             ui.SettingsButton = Button("SettingsButton", t, "Settings");
             ui.InfoButton = Button("InfoButton", t, "Info");
@@ -122,7 +123,7 @@ namespace TelteZo.Host
             Image("StarIcon", stars.transform, 0f);
             var animator = stars.gameObject.AddComponent<StarAnimator>();
             animator.Size = 2f;
-            animator.ZoomAnimation = AnimationCurve.Linear(0, 0, 1, 1);
+            animator.ZoomAnimation = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             animator.RewardSound = Resources.Load<AudioClip>("Sounds/Reward");
             return stars;
         }
