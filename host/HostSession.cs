@@ -33,9 +33,6 @@ namespace TelteZo.Host
         public HostSession(bool offline, string persistentDataPath = null, TextWriter output = null)
         {
             _out = output ?? Console.Out;
-            EngineLoop.Reset();
-            StaticGameDataContainer.Player = null;
-            StaticGameDataContainer.SelectedDivision = null;
             if (persistentDataPath != null)
             {
                 Application.SetDataPaths(persistentDataPath, null);
@@ -63,12 +60,22 @@ namespace TelteZo.Host
                 ["frames"] = (a, rest) => EngineLoop.Run(int.Parse(a[0]), FrameTime),
                 ["wait"] = (a, rest) => Wait(float.Parse(a[0], CultureInfo.InvariantCulture)),
                 ["show"] = (a, rest) => _out.Write(Show()),
+                ["restart"] = (a, rest) => Restart(),
             };
             foreach (var command in GameScene.Commands(this))
             {
                 _commands[command.Key] = (a, rest) => command.Value(a);
             }
 
+            Restart();
+        }
+
+        /// <summary>Closes the game and starts it again from the main menu; the server keeps running.</summary>
+        public void Restart()
+        {
+            EngineLoop.Reset();
+            StaticGameDataContainer.Player = null;
+            StaticGameDataContainer.SelectedDivision = null;
             SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
             SceneManager.Register(GameScene.Name, GameScene.Build);
             SceneManager.LoadScene(MainMenuScene.Name);
@@ -78,15 +85,15 @@ namespace TelteZo.Host
         /// <summary>The server stand-in's logic, null when offline.</summary>
         public InMemoryGameService Server => _server?.Service;
 
-        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "frames", "wait", "show" };
+        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "frames", "wait", "show", "restart" };
 
-        /// <summary>Carries out one line; an action is followed by one frame.</summary>
-        public void Execute(string line)
+        /// <summary>Carries out one line; an action is followed by one frame. False when it could not be done.</summary>
+        public bool Execute(string line)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#"))
             {
-                return;
+                return true;
             }
 
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -94,21 +101,23 @@ namespace TelteZo.Host
             if (!_commands.TryGetValue(words[0], out var command))
             {
                 _out.WriteLine("unknown command '" + words[0] + "'; commands: " + string.Join(", ", CommandNames));
-                return;
+                return false;
             }
 
             try
             {
                 command(words.Skip(1).ToArray(), rest);
-                if (words[0] != "frames" && words[0] != "wait" && words[0] != "show")
+                if (words[0] != "frames" && words[0] != "wait" && words[0] != "show" && words[0] != "restart")
                 {
                     EngineLoop.Tick(FrameTime);
                 }
+                return true;
             }
             catch (Exception e)
             {
                 var cause = e is TargetInvocationException ? e.InnerException : e;
                 _out.WriteLine("cannot " + line + ": " + (cause is IndexOutOfRangeException ? "missing argument" : cause is HostException ? cause.Message : cause.ToString()));
+                return false;
             }
         }
 
