@@ -200,7 +200,7 @@ namespace TelteZo.Host
             var slider = go.GetComponent<ToggleSelectionSlider>();
             var label = go.GetComponent<TMP_Text>();
             if (field != null) return $"{go.name}: [{field.text}]";
-            if (slider != null) return $"{go.name}: {(slider.Value ? "on/high" : "off/low")}";
+            if (slider != null) return $"{go.name}: {Label(go.GetComponentsInChildren<Button>()[slider.Value ? 1 : 0].gameObject)}";
             if (go.GetComponent<TelteZo.UI.MainMenu.Spinner>() != null) return "(loading...)";
             if (button != null)
             {

@@ -103,7 +103,7 @@ namespace UnityEngine
             _buildDepth = 0;
             _pendingSceneLoad = null;
             Time.ResetState(); Input.ResetState(); Screen.SetResolution(1280, 720, true); SceneManager.ResetState(); Resources.ResetState();
-            PlayerPrefs.ResetState(); Application.ResetState(); Debug.ResetState(); QualitySettings.SetQualityLevel(3);
+            PlayerPrefs.ResetState(); Application.ResetState(); Debug.ResetState();
             Purchasing.FakeStore.ResetState(); GameAnalyticsSDK.GameAnalytics.DesignEvents.Clear(); EventSystems.EventSystem.current = null;
         }
 

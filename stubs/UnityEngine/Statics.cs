@@ -222,9 +222,9 @@ namespace UnityEngine
 
     public static partial class QualitySettings
     {
-        private static int _level = 3;
-        public static int GetQualityLevel() => _level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => _level = index;
+        /// <summary>The chosen level is kept in PlayerPrefs under "UnityGraphicsQuality", as the engine keeps it; 3 until one is chosen.</summary>
+        public static int GetQualityLevel() => PlayerPrefs.GetInt("UnityGraphicsQuality", 3);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => PlayerPrefs.SetInt("UnityGraphicsQuality", index);
     }
 
     public static partial class Resources

@@ -121,7 +121,7 @@ namespace TelteZo.Tests
         }
 
         [Fact]
-        public void Job6_MusicAndGraphicsSettingsAreAppliedAndMusicIsRemembered()
+        public void Job6_MusicAndGraphicsSettingsAreAppliedAndRemembered()
         {
             LogIn();
             Do("click SettingsButton", "click MusicOff", "click GraphicsLow");
@@ -131,8 +131,10 @@ namespace TelteZo.Tests
 
             RestartApp();
             Assert.False(_host.Find("MenuMusic").GetComponent<AudioSource>().isPlaying);
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
             Do("click SettingsButton");
             Assert.False(_host.Find("MusicToggle").GetComponent<ToggleSelectionSlider>().Value);
+            Assert.False(_host.Find("GraphicsToggle").GetComponent<ToggleSelectionSlider>().Value);
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace TelteZo.App.MainMenu.UI
             _mainMenuUI.ShowStarShopRequested += OnShowStarShopRequested;
             _mainMenuUI.WatchRewardedVideoAdRequested += OnAdPanelClosed;
             _mainMenuUI.WatchVideoCancelled += OnAdPanelClosed;
-            _mainMenuUI.Enabled += OnAdPanelClosed;
+            _mainMenuUI.Enabled += OnEnabled;
 
             _taskedGameServiceClient.StartupDataLoaded += OnStartupDataLoaded;
             _taskedGameServiceClient.DroppingPlayerToDivisionFinished += OnDroppingPlayerToDivisionFinished;
@@ -180,6 +180,15 @@ namespace TelteZo.App.MainMenu.UI
         void OnStarsBought(object sender, StarShopProductEventArgs e)
         {
             _playerDataService.SavePlayer(_player);
+        }
+
+        void OnEnabled(object sender, EventArgs e)
+        {
+            if (_player != null)
+            {
+                SetCurrentStars(_player.Stars);
+            }
+            OnAdPanelClosed(sender, e);
         }
 
         void OnAdPanelClosed(object sender, EventArgs e)
