@@ -20,7 +20,6 @@ namespace TelteZo.Tests
     /// Jobs 1 to 8 from the main menu's start, as the host builds the scene, under the stand-in
     /// engine and server.
     /// </summary>
-    [Collection("Engine")]
     public class MainMenuTests : IDisposable
     {
         private readonly string _data = Path.Combine(Path.GetTempPath(), "teltezo-menu-" + Guid.NewGuid().ToString("N"));
