@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TelteZo.Domain.Upgrades;
 using TelteZo.Infrastructure.DataAccess.Common;
-using TelteZo.Infrastructure.DataAccess.SQLite;
+using SQLite;
 
 namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
 {
@@ -84,7 +84,7 @@ namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
         /// </summary>
         private PendingUpgrade GetPendingUpgrade(Upgrade upgrade)
         {
-            PendingUpgrade pendingUpgrade = CurrentConnection.Table<PendingUpgrade>().FirstOrDefault(p => p.MatchesToUpgrade(upgrade));
+            PendingUpgrade pendingUpgrade = CurrentConnection.Table<PendingUpgrade>().ToList().FirstOrDefault(p => p.MatchesToUpgrade(upgrade));
             return pendingUpgrade;
         }
 
