@@ -20,14 +20,9 @@ namespace TelteZo.App.Game.Building.Tutorial
             _repository = repository;
         }
 
-        public bool IsRunning
-        {
-            get { return _finger != null; }
-        }
-
         public void StartWheelTutorialIfNeeded()
         {
-            if (IsRunning || _repository.WheelCount > 0) return;
+            if (_finger != null || _repository.WheelCount > 0) return;
 
             _finger = Object.Instantiate(_tutorialObjectContainer.GetFingerObjectPrefab(), _tutorialObjectContainer.GetAddWheelButtonTransform());
             _repository.ComponentAdded += OnComponentAdded;
