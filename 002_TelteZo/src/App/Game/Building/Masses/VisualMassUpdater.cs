@@ -25,7 +25,7 @@ namespace TelteZo.App.Game.Building.Masses
             _buildingUI = buildingUI;
         }
 
-        public double Mass
+        private double Mass
         {
             get
             {

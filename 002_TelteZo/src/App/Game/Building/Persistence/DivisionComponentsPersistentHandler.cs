@@ -23,12 +23,7 @@ namespace TelteZo.App.Game.Building.Persistence
 
         private string Key
         {
-            get { return GetSavedComponentsKey(_division); }
-        }
-
-        public static string GetSavedComponentsKey(Division division)
-        {
-            return $"SavedComponentsOfDivision{division.Id}";
+            get { return $"SavedComponentsOfDivision{_division.Id}"; }
         }
 
         public string GetSerializationOfCurrentState()

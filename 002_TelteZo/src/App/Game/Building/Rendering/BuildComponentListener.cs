@@ -47,8 +47,6 @@ namespace TelteZo.App.Game.Building.Rendering
             componentSelection.SelectionChanged += OnSelectionChanged;
         }
 
-        public IReadOnlyDictionary<BuildComponent, GameObject> ComponentObjects => _componentObjects;
-
         private void OnComponentAdded(object sender, BuildComponentEventArgs e)
         {
             var component = e.Component;
