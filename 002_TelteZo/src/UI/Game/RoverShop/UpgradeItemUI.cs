@@ -1,0 +1,89 @@
+namespace TelteZo.UI.Game.RoverShop
+{
+	using System;
+	using App.Game.Upgrades.UIInterfaces;
+	using Common;
+	using CoreObjects.Players;
+	using Domain.Upgrades;
+	using TMPro;
+	using UnityEngine;
+	using UnityEngine.UI;
+
+	/// <summary>
+	/// One upgrade of a column: Ready shows the money price and the buy button, Upgrading shows the
+	/// remaining time and the skip button with its star price; full shows only the full mark.
+	/// </summary>
+	public class UpgradeItemUI : MonoBehaviour, IUpgradeItemUI
+	{
+		public TextMeshProUGUI TitleText;
+		public TextMeshProUGUI PriceText;
+		public TextMeshProUGUI StarPriceText;
+		public TextMeshProUGUI RemainingTimeText;
+		public Button BuyButton;
+		public Button SkipWaitingButton;
+		public GameObject FullMark;
+
+		public event EventHandler BuyItemRequested = delegate {};
+		public event EventHandler SkipWaitingRequested = delegate {};
+
+		protected void Awake()
+		{
+			BuyButton.onClick.AddListener(() => BuyItemRequested(this, EventArgs.Empty));
+			SkipWaitingButton.onClick.AddListener(() => SkipWaitingRequested(this, EventArgs.Empty));
+		}
+
+		public void SetState(UpgradeState state)
+		{
+			var upgrading = state == UpgradeState.Upgrading;
+			BuyButton.gameObject.SetActive(!upgrading);
+			PriceText.gameObject.SetActive(!upgrading);
+			SkipWaitingButton.gameObject.SetActive(upgrading);
+			RemainingTimeText.gameObject.SetActive(upgrading);
+			FullMark.SetActive(false);
+		}
+
+		public void SetRemainingTime(TimeSpan remainingTime)
+		{
+			RemainingTimeText.text = Utils.FormatRemainingTime(remainingTime);
+		}
+
+		public void SetTitle(string title)
+		{
+			TitleText.text = title;
+		}
+
+		public void SetPrice(Money price)
+		{
+			PriceText.text = price.ToString();
+		}
+
+		public void SetStarPrice(int starPrice)
+		{
+			StarPriceText.text = starPrice.ToString();
+		}
+
+		public void SetCanBuyItem(bool canBuyItem)
+		{
+			BuyButton.interactable = canBuyItem;
+		}
+
+		public void SetCanSkipWaiting(bool canSkipWaiting)
+		{
+			SkipWaitingButton.interactable = canSkipWaiting;
+		}
+
+		public void SetToFullState()
+		{
+			BuyButton.gameObject.SetActive(false);
+			PriceText.gameObject.SetActive(false);
+			SkipWaitingButton.gameObject.SetActive(false);
+			RemainingTimeText.gameObject.SetActive(false);
+			FullMark.SetActive(true);
+		}
+
+		public bool IsEnabled()
+		{
+			return isActiveAndEnabled;
+		}
+	}
+}
