@@ -3,6 +3,7 @@ using TelteZo.App.Game.Building.UI;
 using TelteZo.App.Game.Driving.Persistence;
 using TelteZo.App.Game.Driving.UI;
 using TelteZo.App.Game.DivisionStatistics;
+using TelteZo.App.Game.Gallery.UI;
 using TelteZo.App.Game.Misc;
 using TelteZo.App.Game.Results;
 using TelteZo.App.Game.Upgrades.Controllers;
@@ -42,6 +43,10 @@ namespace TelteZo.App.Game.Common.Startup
 
         private readonly RateDialogShower _rateDialogShower;
 
+        private readonly RoverGalleryUIController _roverGalleryUIController;
+
+        private readonly RaceBuyer _raceBuyer;
+
         /// <summary>
         /// The fields are never read; removing a parameter stops that listener from being
         /// constructed at all, so its events would no longer be handled.
@@ -56,7 +61,9 @@ namespace TelteZo.App.Game.Common.Startup
             GameSceneDivisionSharingHandler gameSceneDivisionSharingHandler,
             DriveFinishedEventListenersRouter driveFinishedEventListenersRouter,
             RateDialogShower rateDialogShower,
-            DivisionInfoUIController divisionInfoUIController)
+            DivisionInfoUIController divisionInfoUIController,
+            RoverGalleryUIController roverGalleryUIController,
+            RaceBuyer raceBuyer)
         {
             _buildComponentListener = buildComponentListener;
             _buildingUIController = buildingUIController;
@@ -69,6 +76,8 @@ namespace TelteZo.App.Game.Common.Startup
             _driveFinishedEventListenersRouter = driveFinishedEventListenersRouter;
             _rateDialogShower = rateDialogShower;
             _divisionInfoUIController = divisionInfoUIController;
+            _roverGalleryUIController = roverGalleryUIController;
+            _raceBuyer = raceBuyer;
         }
     }
 }
