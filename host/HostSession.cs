@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using TelteZo.App.Shared.Startup;
+using TelteZo.Stubs.GameServer;
 using TelteZo.UI.Game.DivisionStatistics;
 using TMPro;
 using UnityEngine;
@@ -26,15 +27,12 @@ namespace TelteZo.Host
         public const string UnreachableServiceAddress = "http://127.0.0.1:1/GameService.svc";
 
         private readonly TextWriter _out;
-        private readonly IDisposable _server;
+        private readonly GameServer _server;
         private readonly Dictionary<string, Action<string[], string>> _commands;
 
         public HostSession(bool offline, string persistentDataPath = null, TextWriter output = null)
         {
             _out = output ?? Console.Out;
-            EngineLoop.Reset();
-            StaticGameDataContainer.Player = null;
-            StaticGameDataContainer.SelectedDivision = null;
             if (persistentDataPath != null)
             {
                 Application.SetDataPaths(persistentDataPath, null);
@@ -43,7 +41,8 @@ namespace TelteZo.Host
             var address = UnreachableServiceAddress;
             if (!offline)
             {
-                _server = StartServer(out address);
+                _server = GameServer.Start();
+                address = _server.Address;
             }
             Environment.SetEnvironmentVariable("TELTEZO_SERVICE_ADDRESS", address);
 
@@ -61,27 +60,40 @@ namespace TelteZo.Host
                 ["frames"] = (a, rest) => EngineLoop.Run(int.Parse(a[0]), FrameTime),
                 ["wait"] = (a, rest) => Wait(float.Parse(a[0], CultureInfo.InvariantCulture)),
                 ["show"] = (a, rest) => _out.Write(Show()),
+                ["restart"] = (a, rest) => Restart(),
             };
             foreach (var command in GameScene.Commands(this))
             {
                 _commands[command.Key] = (a, rest) => command.Value(a);
             }
 
+            Restart();
+        }
+
+        /// <summary>Closes the game and starts it again from the main menu; the server keeps running.</summary>
+        public void Restart()
+        {
+            EngineLoop.Reset();
+            StaticGameDataContainer.Player = null;
+            StaticGameDataContainer.SelectedDivision = null;
             SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
             SceneManager.Register(GameScene.Name, GameScene.Build);
             SceneManager.LoadScene(MainMenuScene.Name);
             EngineLoop.Tick(FrameTime);
         }
 
-        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "frames", "wait", "show" };
+        /// <summary>The server stand-in's logic, null when offline.</summary>
+        public InMemoryGameService Server => _server?.Service;
 
-        /// <summary>Carries out one line; an action is followed by one frame.</summary>
-        public void Execute(string line)
+        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "frames", "wait", "show", "restart" };
+
+        /// <summary>Carries out one line; an action is followed by one frame. False when it could not be done.</summary>
+        public bool Execute(string line)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#"))
             {
-                return;
+                return true;
             }
 
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -89,21 +101,23 @@ namespace TelteZo.Host
             if (!_commands.TryGetValue(words[0], out var command))
             {
                 _out.WriteLine("unknown command '" + words[0] + "'; commands: " + string.Join(", ", CommandNames));
-                return;
+                return false;
             }
 
             try
             {
                 command(words.Skip(1).ToArray(), rest);
-                if (words[0] != "frames" && words[0] != "wait" && words[0] != "show")
+                if (words[0] != "frames" && words[0] != "wait" && words[0] != "show" && words[0] != "restart")
                 {
                     EngineLoop.Tick(FrameTime);
                 }
+                return true;
             }
             catch (Exception e)
             {
                 var cause = e is TargetInvocationException ? e.InnerException : e;
                 _out.WriteLine("cannot " + line + ": " + (cause is IndexOutOfRangeException ? "missing argument" : cause is HostException ? cause.Message : cause.ToString()));
+                return false;
             }
         }
 
@@ -159,7 +173,7 @@ namespace TelteZo.Host
 
         private void ShowTree(GameObject go, int depth, StringBuilder text)
         {
-            if (!go.activeInHierarchy)
+            if (!go.activeInHierarchy || go.transform.localScale.x == 0)
             {
                 return;
             }
@@ -186,7 +200,7 @@ namespace TelteZo.Host
             var slider = go.GetComponent<ToggleSelectionSlider>();
             var label = go.GetComponent<TMP_Text>();
             if (field != null) return $"{go.name}: [{field.text}]";
-            if (slider != null) return $"{go.name}: {(slider.Value ? "on/high" : "off/low")}";
+            if (slider != null) return $"{go.name}: {Label(go.GetComponentsInChildren<Button>()[slider.Value ? 1 : 0].gameObject)}";
             if (go.GetComponent<TelteZo.UI.MainMenu.Spinner>() != null) return "(loading...)";
             if (button != null)
             {
@@ -251,10 +265,6 @@ namespace TelteZo.Host
             return new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0);
         }
 
-        private static IDisposable StartServer(out string address)
-        {
-            throw new NotImplementedException();
-        }
     }
 
     public class HostException : Exception
