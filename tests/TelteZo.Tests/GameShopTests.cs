@@ -12,8 +12,11 @@ using TelteZo.App.Game.Upgrades.Persistence;
 using TelteZo.App.Game.Upgrades.UIInterfaces;
 using TelteZo.App.Shared.Ads;
 using TelteZo.App.StarShopping;
+using TelteZo.CoreObjects.Divisioning;
 using TelteZo.CoreObjects.Players;
 using TelteZo.Domain.Gallery;
+using TelteZo.Domain.Game.Building.Positioning;
+using TelteZo.Domain.Game.Building.Repositories;
 using TelteZo.Domain.Upgrades;
 using TelteZo.Domain.Upgrades.Creating.UpgradeColumnFactories;
 using TelteZo.Infrastructure.DataAccess.Players;
@@ -25,8 +28,7 @@ using Xunit;
 
 namespace TelteZo.Tests
 {
-    [Collection("Engine")]
-    public class GameShopTests
+    public class GameShopTests : IDisposable
     {
         class Switcher : IGameUISwitcher
         {
@@ -124,6 +126,7 @@ namespace TelteZo.Tests
             public void BuyProduct(StarShopProduct starShopProduct) { }
         }
 
+        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "TelteZoShopTests" + Guid.NewGuid());
         readonly Player _player = new Player { Money = new Money(150), Stars = 4, UpgradingStatus = new UpgradingStatus() };
         readonly ComponentLevels _levels = ComponentLevels.CreateStartStateLevels();
         readonly Pending _pending = new Pending();
@@ -135,11 +138,19 @@ namespace TelteZo.Tests
         public GameShopTests()
         {
             EngineLoop.Reset();
-            Application.SetDataPaths(Path.Combine(Path.GetTempPath(), "TelteZoShopTests"), null);
+            Directory.CreateDirectory(_dataPath);
+            Application.SetDataPaths(_dataPath, null);
             _manager = new UpgradeControllerManager(_player, _levels, _pending, _players);
             var decorator = new ShopDataServiceWithSyncronizingDecorator(_shop, _pending, _players, _player, _levels);
             new RoverShopUIController(new ShopUI(), new Configuration(), new Switcher(), decorator, _manager, _players, new Stars(), _player, new VoluntaryAdManager(_players));
             _items = UnityEngine.Object.FindObjectsOfType<Item>().ToList();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Application.SetDataPaths(null, null);
+            Directory.Delete(_dataPath, true);
         }
 
         Upgrade FirstWheel => _shop.RoverShop.AllUpgrades.First();
@@ -242,7 +253,7 @@ namespace TelteZo.Tests
             });
             EngineLoop.Tick(0.016f);
             var gallery = new Gallery();
-            new RoverGalleryUIController(gallery, gallery, new RoverImageCapturer(camera), new DivisionComponentsPersistentHandler(), new Switcher());
+            new RoverGalleryUIController(gallery, gallery, new RoverImageCapturer(camera), new DivisionComponentsPersistentHandler(new BuildComponentRepository(new MarvinPivotPositionProvider()), new BuildComponentSerializer(), new Division()), new Switcher());
 
             gallery.Show();
             for (var i = 0; i < 18; i++) gallery.Items.Last().Save();
