@@ -32,23 +32,21 @@ namespace TelteZo.Tests
     {
         class Switcher : IGameUISwitcher
         {
-            public string Current;
-            public void HideStarShopUI() => Current = "hidden star shop";
-            public void SwitchToStarShopUI() => Current = "star shop";
-            public void SwitchToBuildingUI() => Current = "building";
-            public void SwitchToDrivingUI() => Current = "driving";
-            public void SwitchToResultsUI() => Current = "results";
-            public void SwitchToRoverShopUI() => Current = "rover shop";
-            public void SwitchToDivisionInfoUI() => Current = "division info";
-            public void SwitchToRoverGalleryUI() => Current = "gallery";
+            public void HideStarShopUI() { }
+            public void SwitchToStarShopUI() { }
+            public void SwitchToBuildingUI() { }
+            public void SwitchToDrivingUI() { }
+            public void SwitchToResultsUI() { }
+            public void SwitchToRoverShopUI() { }
+            public void SwitchToDivisionInfoUI() { }
+            public void SwitchToRoverGalleryUI() { }
         }
 
         class Players : IPlayerDataService
         {
-            public int Saves;
             public Player GetPlayer() => null;
             public bool PlayerIsCreated() => true;
-            public void SavePlayer(Player player) => Saves++;
+            public void SavePlayer(Player player) { }
         }
 
         class Pending : IPendingUpgradesDataService
@@ -69,18 +67,17 @@ namespace TelteZo.Tests
                 new PlainUpgradeColumnFactory("Wheels").Create(new[] { new UpgradeCollection(new Upgrade[] { Wheel(1, 3), Wheel(2, 4) }) }),
                 new LeveledUpgradeColumnFactory("Motor").Create(new[] { new UpgradeCollection(new Upgrade[] { new MotorTorqueUpgrade { Level = 1, Price = 50, StarPrice = 2, DurationInSeconds = 60, Value = 2f } }) })
             });
-            static Upgrade Wheel(int level, int count) => new WheelCountUpgrade { Level = level, Title = "Wheel", Price = 100 * level, StarPrice = 5, DurationInSeconds = 3600, Value = count };
+            static Upgrade Wheel(int level, int count) => new WheelCountUpgrade { Level = level, Price = 100 * level, StarPrice = 5, DurationInSeconds = 3600, Value = count };
         }
 
         class ShopUI : IRoverShopUI
         {
             public event EventHandler Enabled, Disabled, WatchRewardedVideoAdRequested, WatchVideoCancelled, NavigateBackRequested, ShowStarShopRequested;
             public bool IsEnabled => true;
-            public Money Money;
             public void ShowAdButton() { }
             public void SetStarCountDirectly(int newCount) { }
             public void SetStarCountWithAnimation(int newCount) { }
-            public void SetMoney(Money money) => Money = money;
+            public void SetMoney(Money money) { }
         }
 
         public class Item : MonoBehaviour, ILeveledUpgradeItemUI
