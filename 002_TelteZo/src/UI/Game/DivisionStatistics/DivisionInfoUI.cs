@@ -48,16 +48,8 @@ namespace TelteZo.UI.Game.DivisionStatistics
             SetPlayerTexts(TopPlayersTransform, divisionInfo.TopPlayers, divisionInfo.Self);
             SetPlayerTexts(OverviewPlayersTransform, divisionInfo.OverviewPlayers, divisionInfo.Self);
 
-            // A division the player only practises in has no own standing to mark on the bar.
-            if (divisionInfo.Self != null)
-            {
-                SetDivisionCardOnlineMode(divisionInfo.Self);
-                PlayerHasResult = divisionInfo.Self.BestDrive != null;
-            }
-            else
-            {
-                PercentageGameObjectActive = false;
-            }
+            SetDivisionCardOnlineMode(divisionInfo.Self);
+            PlayerHasResult = divisionInfo.Self.BestDrive != null;
         }
 
         public void UpdateRemainingShareTime(TimeSpan remainingTime)
