@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.Linq;
+using TelteZo.App.Game.Driving.Configuration;
+using TelteZo.App.Game.Driving.UI;
+using TelteZo.App.Shared.UnityInterfaces;
+using TelteZo.CoreObjects.Players;
+using UnityEngine;
+
+namespace TelteZo.App.Game.Driving.Controlling
+{
+    /// <summary>
+    /// Drives the rover through the motors of its wheels: every HingeJoint2D of the driven rover is
+    /// a wheel's joint. A press on the right half of the screen accelerates forwards, on the left
+    /// half backwards; without a press the motors only brake with their free-spin friction.
+    /// Grip, torque, spring stiffness and protection come from the player's component levels
+    /// unless the driving configuration is enabled, which then overrides them.
+    /// </summary>
+    public class RoverDriver : IFixedUpdatable
+    {
+        private readonly ComponentLevels _componentLevels;
+        private readonly IDrivingConfiguration _drivingConfiguration;
+        private readonly IMotorSoundHandler _motorSoundHandler;
+        private readonly IDrivingUI _drivingUI;
+
+        private List<HingeJoint2D> _wheelJoints = new List<HingeJoint2D>();
+        private List<Rigidbody2D> _bodies = new List<Rigidbody2D>();
+        private bool _isDriving;
+
+        public RoverDriver(ComponentLevels componentLevels, IDrivingConfiguration drivingConfiguration, IMotorSoundHandler motorSoundHandler, IDrivingUI drivingUI)
+        {
+            _componentLevels = componentLevels;
+            _drivingConfiguration = drivingConfiguration;
+            _motorSoundHandler = motorSoundHandler;
+            _drivingUI = drivingUI;
+        }
+
+        public int Direction { get; private set; }
+
+        /// <summary>
+        /// Holds the rover still until StartDriving and tunes its springs.
+        /// </summary>
+        public void Prepare(GameObject rover)
+        {
+            _wheelJoints = rover.GetComponentsInChildren<HingeJoint2D>().ToList();
+            _bodies = rover.GetComponentsInChildren<Rigidbody2D>().ToList();
+            _bodies.ForEach(b => b.isKinematic = true);
+
+            var stiffness = _drivingConfiguration.IsEnabled ? _drivingConfiguration.GetSpringStiffness() : _componentLevels.MaxSpringStiffness;
+            foreach (var spring in rover.GetComponentsInChildren<SpringJoint2D>())
+            {
+                spring.frequency = stiffness;
+                spring.dampingRatio = _drivingConfiguration.GetSpringDampingRatio();
+            }
+        }
+
+        public void StartDriving()
+        {
+            _bodies.ForEach(b => b.isKinematic = false);
+            Direction = 0;
+            _isDriving = true;
+            SetMotors();
+            _motorSoundHandler.StartMotorSounds(_wheelJoints);
+        }
+
+        public void StopDriving()
+        {
+            if (!_isDriving) return;
+
+            _isDriving = false;
+            _wheelJoints.ForEach(j => j.useMotor = false);
+            _motorSoundHandler.StopMotorSounds();
+            SetDirection(0);
+        }
+
+        public void FixedUpdate()
+        {
+            if (!_isDriving) return;
+
+            var direction = ReadDirection();
+            if (direction != Direction)
+            {
+                SetDirection(direction);
+                SetMotors();
+            }
+        }
+
+        private void SetDirection(int direction)
+        {
+            Direction = direction;
+            _drivingUI.SetAcceleratingDirection(direction);
+        }
+
+        /// <summary>
+        /// The total torque is shared by the wheels. A negative motor speed turns a wheel clockwise,
+        /// which rolls the rover to the right (forwards).
+        /// </summary>
+        private void SetMotors()
+        {
+            var totalTorque = _drivingConfiguration.IsEnabled ? _drivingConfiguration.GetTorque() : _componentLevels.MotorTotalTorque;
+            foreach (var joint in _wheelJoints)
+            {
+                joint.useMotor = true;
+                joint.motor = new JointMotor2D
+                {
+                    motorSpeed = -Direction * _drivingConfiguration.GetMaxVelocity(),
+                    maxMotorTorque = Direction == 0 ? _drivingConfiguration.GetMotorFreeSpinFrictionTorque() : totalTorque / _wheelJoints.Count
+                };
+            }
+        }
+
+        private static int ReadDirection()
+        {
+            Vector3 position;
+            if (Input.touchCount > 0)
+            {
+                position = Input.GetTouch(0).position;
+            }
+            else if (Input.GetMouseButton(0))
+            {
+                position = Input.mousePosition;
+            }
+            else
+            {
+                return 0;
+            }
+            return position.x >= Screen.width / 2f ? 1 : -1;
+        }
+    }
+}
