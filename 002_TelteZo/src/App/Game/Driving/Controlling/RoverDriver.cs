@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using TelteZo.App.Game.Common.Shared.Inputs;
 using TelteZo.App.Game.Driving.Configuration;
 using TelteZo.App.Game.Driving.UI;
 using TelteZo.App.Shared.UnityInterfaces;
@@ -21,17 +22,19 @@ namespace TelteZo.App.Game.Driving.Controlling
         private readonly IDrivingConfiguration _drivingConfiguration;
         private readonly IMotorSoundHandler _motorSoundHandler;
         private readonly IDrivingUI _drivingUI;
+        private readonly InputProvider _inputProvider;
 
         private List<HingeJoint2D> _wheelJoints = new List<HingeJoint2D>();
         private List<Rigidbody2D> _bodies = new List<Rigidbody2D>();
         private bool _isDriving;
 
-        public RoverDriver(ComponentLevels componentLevels, IDrivingConfiguration drivingConfiguration, IMotorSoundHandler motorSoundHandler, IDrivingUI drivingUI)
+        public RoverDriver(ComponentLevels componentLevels, IDrivingConfiguration drivingConfiguration, IMotorSoundHandler motorSoundHandler, IDrivingUI drivingUI, InputProvider inputProvider)
         {
             _componentLevels = componentLevels;
             _drivingConfiguration = drivingConfiguration;
             _motorSoundHandler = motorSoundHandler;
             _drivingUI = drivingUI;
+            _inputProvider = inputProvider;
         }
 
         public int Direction { get; private set; }
@@ -108,22 +111,11 @@ namespace TelteZo.App.Game.Driving.Controlling
             }
         }
 
-        private static int ReadDirection()
+        private int ReadDirection()
         {
-            Vector3 position;
-            if (Input.touchCount > 0)
-            {
-                position = Input.GetTouch(0).position;
-            }
-            else if (Input.GetMouseButton(0))
-            {
-                position = Input.mousePosition;
-            }
-            else
-            {
-                return 0;
-            }
-            return position.x >= Screen.width / 2f ? 1 : -1;
+            if (!_inputProvider.IsInputDown()) return 0;
+
+            return _inputProvider.GetInputPosition().x >= Screen.width / 2f ? 1 : -1;
         }
     }
 }
