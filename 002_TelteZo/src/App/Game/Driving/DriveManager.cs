@@ -163,9 +163,9 @@ namespace TelteZo.App.Game.Driving
             if (!_isLoadingOpponents) return;
 
             _isLoadingOpponents = false;
-            var opponents = e.IsFaulted
-                ? new List<Player>()
-                : e.Opponents.Where(o => o != _player && o.BestDrive != null).ToList();
+            var opponents = e.Succeeded
+                ? e.Opponents.Where(o => o != _player && o.BestDrive != null).ToList()
+                : new List<Player>();
             Prepare(true, opponents, opponents.Select(o => o.BestDrive));
         }
 

@@ -40,13 +40,28 @@ namespace TelteZo.App.Game.Driving.Controlling
         public int Direction { get; private set; }
 
         /// <summary>
-        /// Holds the rover still until StartDriving and tunes its springs.
+        /// Holds the rover still until StartDriving and tunes its bodies, wheels and springs.
         /// </summary>
         public void Prepare(GameObject rover)
         {
             _wheelJoints = rover.GetComponentsInChildren<HingeJoint2D>().ToList();
             _bodies = rover.GetComponentsInChildren<Rigidbody2D>().ToList();
-            _bodies.ForEach(b => b.isKinematic = true);
+            foreach (var body in _bodies)
+            {
+                body.isKinematic = true;
+                body.drag = _drivingConfiguration.GetDrag();
+            }
+
+            var grip = _drivingConfiguration.IsEnabled ? _drivingConfiguration.GetGrip() : _componentLevels.WheelGrip;
+            foreach (var wheel in _wheelJoints.Select(j => j.gameObject))
+            {
+                var wheelBody = wheel.GetComponent<Rigidbody2D>();
+                if (wheelBody != null) wheelBody.angularDrag = _drivingConfiguration.GetWheelAngularDrag();
+                foreach (var wheelCollider in wheel.GetComponents<Collider2D>())
+                {
+                    wheelCollider.sharedMaterial = new PhysicsMaterial2D { friction = grip };
+                }
+            }
 
             var stiffness = _drivingConfiguration.IsEnabled ? _drivingConfiguration.GetSpringStiffness() : _componentLevels.MaxSpringStiffness;
             foreach (var spring in rover.GetComponentsInChildren<SpringJoint2D>())
