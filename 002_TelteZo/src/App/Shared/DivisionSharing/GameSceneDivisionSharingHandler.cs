@@ -28,13 +28,19 @@ namespace TelteZo.App.Shared.DivisionSharing
             coroutiner.StartCoroutine(WaitForShare());
         }
 
-        public bool ShareReached
+        private bool ShareReached
         {
             get { return _player.Division != null && DateTime.UtcNow >= _player.Division.NextShareTime; }
         }
 
+        /// <summary>
+        /// Only a share that comes while the scene is open counts; a share time already past at the
+        /// start (as the unknown one of an offline division) never does.
+        /// </summary>
         private IEnumerator WaitForShare()
         {
+            if (ShareReached) yield break;
+
             yield return new WaitUntil(() => ShareReached && !_gameModeSwitcher.IsDriving);
 
             _sceneSwitcher.SwitchToMainMenuScene();
