@@ -122,7 +122,7 @@ namespace TelteZo.App.Game.Driving
 
             var ownBestDrives = new List<Drive>();
             var transforms = _driveDataService.GetTransformsOfBestDriveOfPlayer(_division);
-            if (transforms != null && transforms.Count > 0)
+            if (transforms.Count > 0)
             {
                 ownBestDrives.Add(new Drive { Transforms = transforms, ElapsedTime = TimeSpan.FromSeconds(transforms.Max(t => t.SecondsFromStart)) });
             }
@@ -180,8 +180,7 @@ namespace TelteZo.App.Game.Driving
                 rover.transform.position = _stageLoader.StartPoint.position;
             }
             // Marvin is the part that carries the expression controller.
-            var marvin = rover.GetComponentInChildren<IMarvinExpressionController>() as Component;
-            _marvin = marvin != null ? marvin.transform : rover.transform;
+            _marvin = ((Component)rover.GetComponentInChildren<IMarvinExpressionController>()).transform;
 
             _roverDriver.Prepare(rover);
             _damageCalculator.Prepare(rover);

@@ -1,4 +1,3 @@
-using System;
 using TelteZo.App.Game.Building.Creating;
 using TelteZo.App.Game.Common.UI;
 using TelteZo.App.Game.Driving.Cameras;
@@ -26,8 +25,6 @@ namespace TelteZo.App.Game.Common.ModeSwitching
             _parentObjectContainer = parentObjectContainer;
             _gameAudioPlayer = gameAudioPlayer;
         }
-
-        public event EventHandler SwitchedToBuildingMode = delegate { };
 
         /// <summary>
         /// True from the start of a drive until the scene is back in building mode, results included.
@@ -71,7 +68,6 @@ namespace TelteZo.App.Game.Common.ModeSwitching
             _gameAudioPlayer.StopGameMusic();
             _cameraSwitcher.SwitchToBuildingCamera();
             _gameUISwitcher.SwitchToBuildingUI();
-            SwitchedToBuildingMode(this, EventArgs.Empty);
         }
     }
 }

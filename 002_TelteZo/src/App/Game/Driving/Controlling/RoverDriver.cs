@@ -27,6 +27,7 @@ namespace TelteZo.App.Game.Driving.Controlling
         private List<HingeJoint2D> _wheelJoints = new List<HingeJoint2D>();
         private List<Rigidbody2D> _bodies = new List<Rigidbody2D>();
         private bool _isDriving;
+        private int _direction;
 
         public RoverDriver(ComponentLevels componentLevels, IDrivingConfiguration drivingConfiguration, IMotorSoundHandler motorSoundHandler, IDrivingUI drivingUI, InputProvider inputProvider)
         {
@@ -36,8 +37,6 @@ namespace TelteZo.App.Game.Driving.Controlling
             _drivingUI = drivingUI;
             _inputProvider = inputProvider;
         }
-
-        public int Direction { get; private set; }
 
         /// <summary>
         /// Holds the rover still until StartDriving and tunes its bodies, wheels and springs.
@@ -74,7 +73,7 @@ namespace TelteZo.App.Game.Driving.Controlling
         public void StartDriving()
         {
             _bodies.ForEach(b => b.isKinematic = false);
-            Direction = 0;
+            _direction = 0;
             _isDriving = true;
             SetMotors();
             _motorSoundHandler.StartMotorSounds(_wheelJoints);
@@ -95,7 +94,7 @@ namespace TelteZo.App.Game.Driving.Controlling
             if (!_isDriving) return;
 
             var direction = ReadDirection();
-            if (direction != Direction)
+            if (direction != _direction)
             {
                 SetDirection(direction);
                 SetMotors();
@@ -104,7 +103,7 @@ namespace TelteZo.App.Game.Driving.Controlling
 
         private void SetDirection(int direction)
         {
-            Direction = direction;
+            _direction = direction;
             _drivingUI.SetAcceleratingDirection(direction);
         }
 
@@ -120,8 +119,8 @@ namespace TelteZo.App.Game.Driving.Controlling
                 joint.useMotor = true;
                 joint.motor = new JointMotor2D
                 {
-                    motorSpeed = -Direction * _drivingConfiguration.GetMaxVelocity(),
-                    maxMotorTorque = Direction == 0 ? _drivingConfiguration.GetMotorFreeSpinFrictionTorque() : totalTorque / _wheelJoints.Count
+                    motorSpeed = -_direction * _drivingConfiguration.GetMaxVelocity(),
+                    maxMotorTorque = _direction == 0 ? _drivingConfiguration.GetMotorFreeSpinFrictionTorque() : totalTorque / _wheelJoints.Count
                 };
             }
         }

@@ -33,11 +33,6 @@ namespace TelteZo.App.Game.Driving.Damage
 
         public double Health { get; private set; } = 1;
 
-        public bool IsDestroyed
-        {
-            get { return Health <= 0; }
-        }
-
         /// <summary>
         /// Full health for the rover about to drive; Marvin is the object with the expression
         /// controller.
@@ -48,12 +43,8 @@ namespace TelteZo.App.Game.Driving.Damage
             Health = 1;
             _pendingImpacts.Clear();
             _expressionController = rover.GetComponentInChildren<IMarvinExpressionController>();
-            var marvin = _expressionController as Component;
-            if (marvin != null)
-            {
-                marvin.gameObject.AddComponent<HitReporter>().Hit += OnHit;
-            }
-            _expressionController?.SetCurrentHealth((float)Health);
+            ((Component)_expressionController).gameObject.AddComponent<HitReporter>().Hit += OnHit;
+            _expressionController.SetCurrentHealth((float)Health);
         }
 
         public void StartCounting()
@@ -66,7 +57,7 @@ namespace TelteZo.App.Game.Driving.Damage
             _isActive = false;
         }
 
-        public double GetDamageOfImpact(float impactSpeed)
+        private double GetDamageOfImpact(float impactSpeed)
         {
             var protection = _drivingConfiguration.IsEnabled ? _drivingConfiguration.GetProtection() : _componentLevels.DamageProtection;
             return impactSpeed * _drivingConfiguration.GetDamageFactor() * (1 - Mathf.Clamp01(protection));
@@ -82,16 +73,16 @@ namespace TelteZo.App.Game.Driving.Damage
             }
             _pendingImpacts.Clear();
 
-            _expressionController?.SetCurrentHealth((float)Health);
-            if (IsDestroyed)
+            _expressionController.SetCurrentHealth((float)Health);
+            if (Health <= 0)
             {
                 _isActive = false;
-                _expressionController?.ShowDestroyedFace();
+                _expressionController.ShowDestroyedFace();
                 RoverDestroyed(this, EventArgs.Empty);
             }
             else
             {
-                _expressionController?.ShowDamagedFace();
+                _expressionController.ShowDamagedFace();
             }
         }
 

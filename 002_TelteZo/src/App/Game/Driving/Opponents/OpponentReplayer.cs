@@ -20,11 +20,6 @@ namespace TelteZo.App.Game.Driving.Opponents
             _prefabContainer = prefabContainer;
         }
 
-        public IEnumerable<GameObject> OpponentObjects
-        {
-            get { return _replayedDrives.Select(d => d.Object); }
-        }
-
         public void Spawn(IEnumerable<Drive> drives)
         {
             Clear();

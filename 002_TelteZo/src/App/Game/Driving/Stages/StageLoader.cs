@@ -21,16 +21,9 @@ namespace TelteZo.App.Game.Driving.Stages
             _division = division;
         }
 
-        public GameObject Stage { get; private set; }
-
         public IGoalDetector GoalDetector { get; private set; }
 
         public Transform StartPoint { get; private set; }
-
-        public bool IsLoaded
-        {
-            get { return Stage != null; }
-        }
 
         public void LoadBackground()
         {
@@ -46,9 +39,9 @@ namespace TelteZo.App.Game.Driving.Stages
             var stagePrefab = Resources.Load<GameObject>("Prefabs/Stages/Stage_" + _division.Id);
             yield return null;
 
-            Stage = Object.Instantiate(stagePrefab);
-            GoalDetector = Stage.GetComponentInChildren<IGoalDetector>();
-            StartPoint = Stage.transform.Find(StartPointName);
+            var stage = Object.Instantiate(stagePrefab);
+            GoalDetector = stage.GetComponentInChildren<IGoalDetector>();
+            StartPoint = stage.transform.Find(StartPointName);
         }
     }
 }
