@@ -163,6 +163,7 @@ public class GameDrivingTests : IDisposable
         Compose();
         _buildingUI.Raise("StartRacingRequested");
         Assert.Equal(2, _player.RemainingRacesInCurrentShare);
+        Assert.Same(_player, _client.Arg("BeginSavePrimitivePropertiesOfPlayer"));
         _client.Raise("OpponentsLoadingFinished", new OpponentsLoadingFinishedEventArgs(Opponents(5, 15, 25), null));
         Assert.False(_built.activeSelf);
         _drivingUI.Raise("CountdownEnded");

@@ -109,8 +109,10 @@ namespace TelteZo.App.Game.Driving
         {
             if (_gameModeSwitcher.IsDriving || _isLoadingOpponents || _player.RemainingRacesInCurrentShare <= 0) return;
 
+            // Saved at once, so a race left before its end stays used.
             _player.RemainingRacesInCurrentShare--;
             _playerDataService.SavePlayer(_player);
+            _gameServiceClient.BeginSavePrimitivePropertiesOfPlayer(_player);
 
             _isLoadingOpponents = true;
             _gameServiceClient.BeginLoadOpponentsForPlayer(_player, OpponentCount);
