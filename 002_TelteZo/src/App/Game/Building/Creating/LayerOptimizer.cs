@@ -3,7 +3,7 @@ using TelteZo.Domain.Game.Building.Components;
 using TelteZo.Domain.Game.Building.Components.BaseTypes;
 using UnityEngine;
 
-namespace TelteZo.App.Game.Building.Rendering
+namespace TelteZo.App.Game.Building.Creating
 {
     /// <summary>
     /// Draws the parts in the order the build reads: the layers given are those of Marvin and the
