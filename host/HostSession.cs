@@ -85,7 +85,7 @@ namespace TelteZo.Host
         /// <summary>The server stand-in's logic, null when offline.</summary>
         public InMemoryGameService Server => _server?.Service;
 
-        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "frames", "wait", "show", "restart" };
+        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "drive", "frames", "wait", "show", "restart" };
 
         /// <summary>Carries out one line; an action is followed by one frame. False when it could not be done.</summary>
         public bool Execute(string line)
@@ -199,6 +199,7 @@ namespace TelteZo.Host
             var button = go.GetComponent<Selectable>();
             var slider = go.GetComponent<ToggleSelectionSlider>();
             var label = go.GetComponent<TMP_Text>();
+            if (GameScene.Describe(go) is string part) return part;
             if (field != null) return $"{go.name}: [{field.text}]";
             if (slider != null) return $"{go.name}: {Label(go.GetComponentsInChildren<Button>()[slider.Value ? 1 : 0].gameObject)}";
             if (go.GetComponent<TelteZo.UI.MainMenu.Spinner>() != null) return "(loading...)";
@@ -262,7 +263,7 @@ namespace TelteZo.Host
 
         private static Vector3 Point(string[] args)
         {
-            return new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0);
+            return GameScene.ToScreen(new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0));
         }
 
     }

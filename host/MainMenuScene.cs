@@ -86,12 +86,7 @@ namespace TelteZo.Host
             ui.NextShareText = Text("NextShareText", panel.transform);
             ui.RemainingTimeText = Text("RemainingTimeText", panel.transform);
             ui.RemainingTimeText.enabled = false;
-            var resultBar = Ui("ResultBar", panel.transform);
-            ((RectTransform)resultBar.transform).sizeDelta = new Vector2(400, 20);
-            ui.PercentageSlider = Text("PercentageSlider", resultBar.transform).gameObject.AddComponent<PercentageSlider>();
-            ui.PercentageSlider.ResultBarTransform = resultBar.transform;
-            Image("Arrow", ui.PercentageSlider.transform);
-            Text("YouText", ui.PercentageSlider.transform, "You");
+            ui.PercentageSlider = Slider<PercentageSlider>(panel.transform);
             ui.MapLineImage = Image("MapLineImage", t);
 
             ui.PlanetControls = Ui("PlanetControls", t, false);
@@ -116,7 +111,18 @@ namespace TelteZo.Host
             return ui;
         }
 
-        private static TextMeshProUGUI BuildStarCount(Transform parent)
+        internal static T Slider<T>(Transform parent) where T : PercentageSlider
+        {
+            var resultBar = Ui("ResultBar", parent);
+            ((RectTransform)resultBar.transform).sizeDelta = new Vector2(400, 20);
+            var slider = Text("PercentageSlider", resultBar.transform).gameObject.AddComponent<T>();
+            slider.ResultBarTransform = resultBar.transform;
+            Image("Arrow", slider.transform);
+            Text("YouText", slider.transform, "You");
+            return slider;
+        }
+
+        internal static TextMeshProUGUI BuildStarCount(Transform parent)
         {
             var stars = Text("StarCountText", parent);
             Ui("AppearingStars", stars.transform);
@@ -128,7 +134,7 @@ namespace TelteZo.Host
             return stars;
         }
 
-        private static MessageBox BuildMessageBox(Transform canvas)
+        internal static MessageBox BuildMessageBox(Transform canvas)
         {
             var box = Ui("MessageBox", canvas, false).AddComponent<MessageBox>();
             box.Text = Text("MessageText", box.transform);
@@ -148,7 +154,7 @@ namespace TelteZo.Host
             return ui;
         }
 
-        private static StarShopUI BuildStarShopUI(Transform canvas)
+        internal static StarShopUI BuildStarShopUI(Transform canvas)
         {
             var ui = Ui("StarShopUI", canvas, false).AddComponent<StarShopUI>();
             ui.StarCountText = BuildStarCount(ui.transform);

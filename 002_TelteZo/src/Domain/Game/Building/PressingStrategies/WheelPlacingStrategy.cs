@@ -1,6 +1,8 @@
 using System;
 using TelteZo.Domain.Game.Building.Creating.Wheels;
+using TelteZo.Domain.Game.Audio;
 using TelteZo.Domain.Game.Building.Input;
+using TelteZo.Domain.Game.Building.Repositories;
 
 namespace TelteZo.Domain.Game.Building.PressingStrategies
 {
@@ -16,6 +18,15 @@ namespace TelteZo.Domain.Game.Building.PressingStrategies
         public WheelPlacingStrategy(Func<WheelBuilder> wheelBuilderFactory)
         {
             _wheelBuilderFactory = wheelBuilderFactory;
+        }
+
+        /// <summary>
+        /// The one the container takes: a factory it made would resolve from the composition's
+        /// lifetime scope, which is disposed once the router is built.
+        /// </summary>
+        public WheelPlacingStrategy(BuildComponentRepository repository, INewWheelPositionValidator validator, IGameAudioPlayer gameAudioPlayer)
+            : this(() => new WheelBuilder(repository, validator, gameAudioPlayer))
+        {
         }
 
 
