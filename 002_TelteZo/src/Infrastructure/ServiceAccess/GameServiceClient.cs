@@ -151,7 +151,7 @@ namespace TelteZo.Infrastructure.ServiceAccess
 
         private ChannelFactory<IGameService> CreateChannelFactory()
         {
-            var binding = new BasicHttpBinding { SendTimeout = TimeSpan.FromSeconds(30) };
+            var binding = new BasicHttpBinding { SendTimeout = TimeSpan.FromSeconds(30), MaxReceivedMessageSize = int.MaxValue };
             var serverPath = this.GetServerAddress();
 
             var channelFactory = new ChannelFactory<IGameService>(binding, new EndpointAddress(serverPath));
