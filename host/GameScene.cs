@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using TelteZo.App.Game.Driving.Damage;
 using TelteZo.App.Shared.Scenes;
 using TelteZo.App.Shared.Startup;
+using TelteZo.CoreObjects.Drives;
+using TelteZo.CoreObjects.Players;
+using TelteZo.Stubs.GameServer;
 using TelteZo.UI.Common;
 using TelteZo.UI.Game;
 using TelteZo.UI.Game.Building;
@@ -35,6 +39,7 @@ namespace TelteZo.Host
         public static void Build()
         {
             RegisterStage(StaticGameDataContainer.SelectedDivision.Id);
+            Node("AudioSource").AddComponent<AudioSource>();
             var launcherObject = Node("GameLauncher");
             var switcher = launcherObject.AddComponent<GameUISwitcher>();
 
@@ -167,12 +172,12 @@ namespace TelteZo.Host
 
             ui.ZoomModePanel = Ui("ZoomModePanel", t, false).transform;
             Text("ZoomModeText", ui.ZoomModePanel, "Zoom mode: scroll to zoom, drag to look around");
-            var notes = Button("UpgradePartsPanel", t, null, () => { ui.HideUpgradeNote(); ui.ShowMenuUpgradeNote(); }, active: false);
+            var notes = Image("UpgradePartsPanel", t, 0.5f, false).transform;
             ui.UpgradePartsPanel = notes.gameObject;
-            Image("BuildNoteArrow", notes.transform);
-            Image("MenuNoteArrow", notes.transform);
-            Text("UpgradeNote", Image("BuildUpgradeNote", notes.transform).transform, "Earned money? Upgrade your rover: open the menu");
-            Text("UpgradeNote", Image("MenuUpgradeNote", notes.transform).transform, "Tap \"Rover shop\" to upgrade");
+            Image("BuildNoteArrow", notes);
+            Image("MenuNoteArrow", notes);
+            Button("BuildUpgradeNote", notes, "Earned money? Upgrade your rover in the menu", () => { ui.HideUpgradeNote(); ui.ShowMenuUpgradeNote(); }).transform.localScale = Vector3.zero;
+            Button("MenuUpgradeNote", notes, "Tap \"Rover shop\" to upgrade", ui.HideUpgradeNote).transform.localScale = Vector3.zero;
             return ui;
         }
 
@@ -369,11 +374,28 @@ namespace TelteZo.Host
         {
             return new Dictionary<string, Action<string[]>>
             {
+                ["release"] = args => { Input.ReleaseMouseButton(0); EngineLoop.Tick(HostSession.FrameTime); },
                 ["goal"] = args => EngineLoop.RaiseTrigger("Enter", Object.FindObjectOfType<GoalDetector>().GetComponent<Collider2D>(), Marvin()),
                 ["hit"] = args => EngineLoop.RaiseCollision("Enter", Marvin(), GameObject.Find("Ground").GetComponent<Collider2D>(),
                     new Vector2(0, float.Parse(args[0], CultureInfo.InvariantCulture)), Marvin().transform.position),
                 ["drive"] = args => Drive(float.Parse(args[0], CultureInfo.InvariantCulture), args.Length > 1 && args[1] == "back" ? -1 : 1),
+                ["rivals"] = args => AddRivals(session.Server ?? throw new HostException("offline: there is no server"), int.Parse(args[0])),
+                ["share"] = args => StaticGameDataContainer.Player.Division.NextShareTime = DateTime.UtcNow,
             };
+        }
+
+        /// <summary>Other players on the server, each with a recorded best drive in the player's division: 12 s, 14 s, ...</summary>
+        private static void AddRivals(InMemoryGameService server, int count)
+        {
+            var division = StaticGameDataContainer.Player.Division;
+            for (var i = 1; i <= count; i++)
+            {
+                var seconds = 10 + 2 * i;
+                var rival = new Player { Id = server.CreatePlayerAndReturnId("Rival " + i), Name = "Rival " + i, Division = division };
+                rival.BestDrive = new Drive { ElapsedTime = TimeSpan.FromSeconds(seconds) };
+                rival.BestDrive.Transforms = Enumerable.Range(0, seconds + 1).Select(t => new TransformSnapshot { X = GoalDistance * t / seconds, Y = 1, SecondsFromStart = t }).ToList();
+                server.CalculateAndSavePostBuildDataOfDrive(division, rival, new List<int> { rival.Id });
+            }
         }
 
         /// <summary>Holds the pedal for the given seconds and moves the rover as physics would; reaching the goal's x reports the goal.</summary>

@@ -85,7 +85,7 @@ namespace TelteZo.Host
         /// <summary>The server stand-in's logic, null when offline.</summary>
         public InMemoryGameService Server => _server?.Service;
 
-        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "drive", "frames", "wait", "show", "restart" };
+        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "drive", "rivals", "share", "frames", "wait", "show", "restart" };
 
         /// <summary>Carries out one line; an action is followed by one frame. False when it could not be done.</summary>
         public bool Execute(string line)

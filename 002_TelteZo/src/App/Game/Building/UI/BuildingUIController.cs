@@ -65,9 +65,12 @@ namespace TelteZo.App.Game.Building.UI
             player.MoneyChanged += (sender, args) => _buildingUI.SetMoney(_player.Money);
             player.StarsChanged += (sender, args) => _buildingUI.SetStarCount(args.NewCount);
             player.RemainingRacesChanged += OnRemainingRacesChanged;
+            // The first prize comes on the results screen: the note waits for the building screen.
+            EventHandler showUpgradeNote = null;
+            showUpgradeNote = (sender, args) => { _buildingUI.Enabled -= showUpgradeNote; _buildingUI.ShowUpgradeNote(); };
             player.HasEarnedMoneyFromRaceChanged += (sender, args) =>
             {
-                if (_player.HasEarnedMoneyFromRace) _buildingUI.ShowUpgradeNote();
+                if (_player.HasEarnedMoneyFromRace) _buildingUI.Enabled += showUpgradeNote;
             };
 
             buildingUI.RemovePartButtonIsVisible = false;
