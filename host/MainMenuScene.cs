@@ -1,5 +1,6 @@
 using TelteZo.App.Shared.Scenes;
 using TelteZo.UI.Common;
+using TelteZo.UI.Common.BaseTypes;
 using TelteZo.UI.Game.DivisionStatistics;
 using TelteZo.UI.MainMenu;
 using TelteZo.UI.StarShopping;
@@ -71,13 +72,8 @@ namespace TelteZo.Host
             ui.Glow = glow;
             ui.MenuMusic = menuMusic;
             ui.MenuAudioSource = ui.gameObject.AddComponent<AudioSource>();
-            ui.StarCountText = BuildStarCount(t);
+            BuildStarsAndAds(ui);
             ui.BuyStarsButton = Button("BuyStarsButton", t, "+", alpha: 0f, active: false);
-            ui.GetStarsButton = Button("GetStarsButton", t, "Free stars", ui.ShowVideoAdPanel, active: false);
-            ui.EarnStarPanel = Ui("EarnStarPanel", t, false);
-            Text("EarnStarText", ui.EarnStarPanel.transform, "Watch a video for a star?");
-            Button("WatchAdButton", ui.EarnStarPanel.transform, "Watch", ui.WatchAd);
-            Button("CancelAdButton", ui.EarnStarPanel.transform, "No, thanks", ui.CancelWatchingAd);
 
             var panel = Ui("DivisionPanel", t);
             panel.transform.localScale = Vector3.zero;
@@ -120,6 +116,17 @@ namespace TelteZo.Host
             Image("Arrow", slider.transform);
             Text("YouText", slider.transform, "You");
             return slider;
+        }
+
+        /// <summary>The star count, the rewarded video's button and its panel.</summary>
+        internal static void BuildStarsAndAds(UIWithVoluntaryAdsBase ui)
+        {
+            ui.StarCountText = BuildStarCount(ui.transform);
+            ui.GetStarsButton = Button("GetStarsButton", ui.transform, "Free stars", ui.ShowVideoAdPanel, active: false);
+            ui.EarnStarPanel = Ui("EarnStarPanel", ui.transform, false);
+            Text("EarnStarText", ui.EarnStarPanel.transform, "Watch a video for a star?");
+            Button("WatchAdButton", ui.EarnStarPanel.transform, "Watch", ui.WatchAd);
+            Button("CancelAdButton", ui.EarnStarPanel.transform, "No, thanks", ui.CancelWatchingAd);
         }
 
         internal static TextMeshProUGUI BuildStarCount(Transform parent)

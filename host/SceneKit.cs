@@ -58,6 +58,33 @@ namespace TelteZo.Host
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
+        /// <summary>
+        /// Sets the unset inspector fields of plain kinds (texts, images, buttons, objects, sounds,
+        /// the animator) to blank children named after the fields, or to components beside it.
+        /// </summary>
+        public static T Fill<T>(T component) where T : Component
+        {
+            var t = component.transform;
+            foreach (var field in component.GetType().GetFields())
+            {
+                var type = field.FieldType;
+                var value = field.GetValue(component) != null ? null
+                    : type == typeof(TextMeshProUGUI) ? Text(field.Name, t)
+                    : type == typeof(Image) ? Image(field.Name, t)
+                    : type == typeof(Button) ? Button(field.Name, t, null)
+                    : type == typeof(GameObject) ? Ui(field.Name, t)
+                    : type == typeof(Transform) ? Ui(field.Name, t).transform
+                    : type == typeof(AudioSource) ? With<AudioSource>(component.gameObject)
+                    : type == typeof(Animator) ? With<Animator>(component.gameObject)
+                    : type == typeof(AudioClip) ? Resources.Load<AudioClip>("Sounds/" + field.Name) : (object)null;
+                if (value != null)
+                {
+                    field.SetValue(component, value);
+                }
+            }
+            return component;
+        }
+
         private static GameObject Place(GameObject go, Transform parent, bool active)
         {
             if (parent != null)
