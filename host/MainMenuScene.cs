@@ -1,5 +1,6 @@
 using TelteZo.App.Shared.Scenes;
 using TelteZo.UI.Common;
+using TelteZo.UI.Common.BaseTypes;
 using TelteZo.UI.Game.DivisionStatistics;
 using TelteZo.UI.MainMenu;
 using TelteZo.UI.StarShopping;
@@ -71,13 +72,8 @@ namespace TelteZo.Host
             ui.Glow = glow;
             ui.MenuMusic = menuMusic;
             ui.MenuAudioSource = ui.gameObject.AddComponent<AudioSource>();
-            ui.StarCountText = BuildStarCount(t);
+            BuildStarsAndAds(ui);
             ui.BuyStarsButton = Button("BuyStarsButton", t, "+", alpha: 0f, active: false);
-            ui.GetStarsButton = Button("GetStarsButton", t, "Free stars", ui.ShowVideoAdPanel, active: false);
-            ui.EarnStarPanel = Ui("EarnStarPanel", t, false);
-            Text("EarnStarText", ui.EarnStarPanel.transform, "Watch a video for a star?");
-            Button("WatchAdButton", ui.EarnStarPanel.transform, "Watch", ui.WatchAd);
-            Button("CancelAdButton", ui.EarnStarPanel.transform, "No, thanks", ui.CancelWatchingAd);
 
             var panel = Ui("DivisionPanel", t);
             panel.transform.localScale = Vector3.zero;
@@ -86,12 +82,7 @@ namespace TelteZo.Host
             ui.NextShareText = Text("NextShareText", panel.transform);
             ui.RemainingTimeText = Text("RemainingTimeText", panel.transform);
             ui.RemainingTimeText.enabled = false;
-            var resultBar = Ui("ResultBar", panel.transform);
-            ((RectTransform)resultBar.transform).sizeDelta = new Vector2(400, 20);
-            ui.PercentageSlider = Text("PercentageSlider", resultBar.transform).gameObject.AddComponent<PercentageSlider>();
-            ui.PercentageSlider.ResultBarTransform = resultBar.transform;
-            Image("Arrow", ui.PercentageSlider.transform);
-            Text("YouText", ui.PercentageSlider.transform, "You");
+            ui.PercentageSlider = Slider<PercentageSlider>(panel.transform);
             ui.MapLineImage = Image("MapLineImage", t);
 
             ui.PlanetControls = Ui("PlanetControls", t, false);
@@ -116,7 +107,29 @@ namespace TelteZo.Host
             return ui;
         }
 
-        private static TextMeshProUGUI BuildStarCount(Transform parent)
+        internal static T Slider<T>(Transform parent) where T : PercentageSlider
+        {
+            var resultBar = Ui("ResultBar", parent);
+            ((RectTransform)resultBar.transform).sizeDelta = new Vector2(400, 20);
+            var slider = Text("PercentageSlider", resultBar.transform).gameObject.AddComponent<T>();
+            slider.ResultBarTransform = resultBar.transform;
+            Image("Arrow", slider.transform);
+            Text("YouText", slider.transform, "You");
+            return slider;
+        }
+
+        /// <summary>The star count, the rewarded video's button and its panel.</summary>
+        internal static void BuildStarsAndAds(UIWithVoluntaryAdsBase ui)
+        {
+            ui.StarCountText = BuildStarCount(ui.transform);
+            ui.GetStarsButton = Button("GetStarsButton", ui.transform, "Free stars", ui.ShowVideoAdPanel, active: false);
+            ui.EarnStarPanel = Ui("EarnStarPanel", ui.transform, false);
+            Text("EarnStarText", ui.EarnStarPanel.transform, "Watch a video for a star?");
+            Button("WatchAdButton", ui.EarnStarPanel.transform, "Watch", ui.WatchAd);
+            Button("CancelAdButton", ui.EarnStarPanel.transform, "No, thanks", ui.CancelWatchingAd);
+        }
+
+        internal static TextMeshProUGUI BuildStarCount(Transform parent)
         {
             var stars = Text("StarCountText", parent);
             Ui("AppearingStars", stars.transform);
@@ -128,7 +141,7 @@ namespace TelteZo.Host
             return stars;
         }
 
-        private static MessageBox BuildMessageBox(Transform canvas)
+        internal static MessageBox BuildMessageBox(Transform canvas)
         {
             var box = Ui("MessageBox", canvas, false).AddComponent<MessageBox>();
             box.Text = Text("MessageText", box.transform);
@@ -148,7 +161,7 @@ namespace TelteZo.Host
             return ui;
         }
 
-        private static StarShopUI BuildStarShopUI(Transform canvas)
+        internal static StarShopUI BuildStarShopUI(Transform canvas)
         {
             var ui = Ui("StarShopUI", canvas, false).AddComponent<StarShopUI>();
             ui.StarCountText = BuildStarCount(ui.transform);
