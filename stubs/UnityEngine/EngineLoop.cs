@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop (plain, no rendering/physics): the host drives frames, lifecycle messages and coroutines (helpers' ENGINE_API.md).
+// Stand-in for the Unity engine's player loop (plain, no rendering/physics): the host drives frames, lifecycle messages and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
