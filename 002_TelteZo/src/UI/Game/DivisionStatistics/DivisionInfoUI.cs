@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TelteZo.App.Game.DivisionStatistics;
+using TelteZo.App.Shared.Extensions;
 using TelteZo.CoreObjects.Divisioning;
 using TelteZo.CoreObjects.Players;
 using TelteZo.UI.Common;
@@ -38,7 +39,6 @@ namespace TelteZo.UI.Game.DivisionStatistics
         public void SetDivisionInfo(DivisionInfo divisionInfo)
         {
             LoadingSpinner.SetActive(false);
-            SetDivisionName(divisionInfo.Division.Name);
 
             DropTimeText.enabled = divisionInfo.Division.TimeLimitsAreCalculated;
             AdvanceTimeText.enabled = divisionInfo.Division.TimeLimitsAreCalculated;
@@ -59,11 +59,7 @@ namespace TelteZo.UI.Game.DivisionStatistics
 
         private void SetPlayerTexts(Transform parent, IList<Player> players, Player self)
         {
-            for (int i = parent.childCount - 1; i >= 0; i--)
-            {
-                Destroy(parent.GetChild(i).gameObject);
-            }
-
+            parent.DestroyAllChilds();
             foreach (var player in players)
             {
                 var ranking = player.Ranking == 0 ? "-" : player.Ranking.ToString();
