@@ -35,11 +35,7 @@ namespace TelteZo.UI.Game.RoverShop
 		public void SetState(UpgradeState state)
 		{
 			var upgrading = state == UpgradeState.Upgrading;
-			BuyButton.gameObject.SetActive(!upgrading);
-			PriceText.gameObject.SetActive(!upgrading);
-			SkipWaitingButton.gameObject.SetActive(upgrading);
-			RemainingTimeText.gameObject.SetActive(upgrading);
-			FullMark.SetActive(false);
+			ShowParts(!upgrading, upgrading, false);
 		}
 
 		public void SetRemainingTime(TimeSpan remainingTime)
@@ -74,16 +70,21 @@ namespace TelteZo.UI.Game.RoverShop
 
 		public void SetToFullState()
 		{
-			BuyButton.gameObject.SetActive(false);
-			PriceText.gameObject.SetActive(false);
-			SkipWaitingButton.gameObject.SetActive(false);
-			RemainingTimeText.gameObject.SetActive(false);
-			FullMark.SetActive(true);
+			ShowParts(false, false, true);
 		}
 
 		public bool IsEnabled()
 		{
 			return isActiveAndEnabled;
+		}
+
+		private void ShowParts(bool buying, bool waiting, bool full)
+		{
+			BuyButton.gameObject.SetActive(buying);
+			PriceText.gameObject.SetActive(buying);
+			SkipWaitingButton.gameObject.SetActive(waiting);
+			RemainingTimeText.gameObject.SetActive(waiting);
+			FullMark.SetActive(full);
 		}
 	}
 }
