@@ -79,8 +79,8 @@ namespace TelteZo.App.Game.Upgrades.Controllers
                 {
                     var upgradeItemUI = UnityEngine.Object.Instantiate(itemPrefab, columnObject.transform).GetComponent<IUpgradeItemUI>();
                     var upgradeController = new UpgradeController(upgradeCollection, upgradeItemUI, _player);
-                    upgradeItemUI.BuyItemRequested += (sender, args) => BuyUpgrade(upgradeController.NextUpgrade);
-                    upgradeItemUI.SkipWaitingRequested += (sender, args) => SkipWaiting(upgradeController.NextUpgrade);
+                    upgradeItemUI.BuyItemRequested += (sender, args) => BuyUpgrade(upgradeController);
+                    upgradeItemUI.SkipWaitingRequested += (sender, args) => SkipWaiting(upgradeController);
                     _upgradeControllerManager.AddUpgradeController(upgradeController);
                 }
 
@@ -88,25 +88,20 @@ namespace TelteZo.App.Game.Upgrades.Controllers
             }
         }
 
-        /// <summary>
-        /// Refused when the item offers no upgrade now, its wait already runs, or the money does
-        /// not reach its price.
-        /// </summary>
-        private void BuyUpgrade(Upgrade upgrade)
+        private void BuyUpgrade(UpgradeController upgradeController)
         {
-            if (upgrade == null || upgrade.StartTime != null || _player.Money < new Money(upgrade.Price)) return;
+            if (!upgradeController.CanBuy()) return;
 
+            var upgrade = upgradeController.NextUpgrade;
             _player.Money -= new Money(upgrade.Price);
             _upgradeControllerManager.StartUpgrade(upgrade);
         }
 
-        /// <summary>
-        /// Refused when the upgrade is not waiting or the stars do not reach its star price.
-        /// </summary>
-        private void SkipWaiting(Upgrade upgrade)
+        private void SkipWaiting(UpgradeController upgradeController)
         {
-            if (upgrade == null || upgrade.GetState(DateTime.UtcNow) != UpgradeState.Upgrading || _player.Stars < upgrade.StarPrice) return;
+            if (!upgradeController.CanSkipWaiting(DateTime.UtcNow)) return;
 
+            var upgrade = upgradeController.NextUpgrade;
             _player.Stars -= upgrade.StarPrice;
             _upgradeControllerManager.CompleteUpgrade(upgrade);
         }

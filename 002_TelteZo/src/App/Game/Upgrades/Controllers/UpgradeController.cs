@@ -31,6 +31,10 @@ namespace TelteZo.App.Game.Upgrades.Controllers
 
         public bool IsFullyUpgraded => _upgradeCollection.IsFullyUpgraded(_player.UpgradingStatus);
 
+        public bool CanBuy() => NextUpgrade is Upgrade next && next.StartTime == null && _player.Money >= new Money(next.Price);
+
+        public bool CanSkipWaiting(DateTime utcNow) => NextUpgrade is Upgrade next && next.GetState(utcNow) == UpgradeState.Upgrading && _player.Stars >= next.StarPrice;
+
         public void Refresh(DateTime utcNow)
         {
             var leveledUpgradeItemUI = _upgradeItemUI as ILeveledUpgradeItemUI;
@@ -45,8 +49,7 @@ namespace TelteZo.App.Game.Upgrades.Controllers
                 return;
             }
 
-            var nextUpgrade = NextUpgrade;
-            var shownUpgrade = nextUpgrade ?? _upgradeCollection.Upgrades[0];
+            var shownUpgrade = NextUpgrade ?? _upgradeCollection.Upgrades[0];
             var state = shownUpgrade.GetState(utcNow);
 
             _upgradeItemUI.SetState(state);
@@ -54,8 +57,8 @@ namespace TelteZo.App.Game.Upgrades.Controllers
             _upgradeItemUI.SetPrice(new Money(shownUpgrade.Price));
             _upgradeItemUI.SetStarPrice(shownUpgrade.StarPrice);
             _upgradeItemUI.SetRemainingTime(shownUpgrade.GetRemainingTime(utcNow));
-            _upgradeItemUI.SetCanBuyItem(nextUpgrade != null && nextUpgrade.StartTime == null && _player.Money >= new Money(nextUpgrade.Price));
-            _upgradeItemUI.SetCanSkipWaiting(state == UpgradeState.Upgrading && _player.Stars >= shownUpgrade.StarPrice);
+            _upgradeItemUI.SetCanBuyItem(CanBuy());
+            _upgradeItemUI.SetCanSkipWaiting(CanSkipWaiting(utcNow));
         }
     }
 }
