@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using TelteZo.App.Shared.UnityInterfaces;
 using TelteZo.CoreObjects.Players;
 using TelteZo.Domain.Upgrades;
@@ -43,7 +42,7 @@ namespace TelteZo.App.Game.Upgrades.Controllers
         public void Update()
         {
             var utcNow = DateTime.UtcNow;
-            foreach (var upgradeController in _upgradeControllers.ToList())
+            foreach (var upgradeController in _upgradeControllers)
             {
                 var upgrade = upgradeController.NextUpgrade;
                 if (upgrade == null || upgrade.StartTime == null) continue;
