@@ -39,12 +39,13 @@ namespace TelteZo.App.Game.Upgrades.Persistence
             var roverShop = _shopDataService.GetRoverShop();
             var upgradingStatus = _player.UpgradingStatus;
 
-            foreach (var upgrade in roverShop.AllUpgrades)
+            var pendingUpgrades = _pendingUpgradesDataService.FilterPendingUpgradesAndSetStartTimes(roverShop.AllUpgrades);
+            foreach (var upgrade in pendingUpgrades)
             {
                 upgrade.StartTime = _pendingUpgradesDataService.GetStartTimeOfPendingUpgrade(upgrade);
             }
 
-            var finishedUpgrades = roverShop.AllUpgrades.Where(u => u.IsFinished(DateTime.UtcNow)).ToList();
+            var finishedUpgrades = pendingUpgrades.Where(u => u.IsFinished(DateTime.UtcNow)).ToList();
             foreach (var upgrade in finishedUpgrades)
             {
                 upgradingStatus.SetLevelOfUpgradeType(upgrade.UpgradeTypeIndex, upgrade.Level);
