@@ -18,16 +18,15 @@ namespace TelteZo.Stubs.GameServer
         private const string ContractNamespace = "http://tempuri.org/";
         private readonly HttpListener _listener = new HttpListener();
 
-        private GameServer(InMemoryGameService service, int port)
+        private GameServer(int port)
         {
-            Service = service;
             Address = $"http://127.0.0.1:{port}/GameService.svc";
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             _listener.Start();
             new Thread(Serve) { IsBackground = true, Name = "GameServer" }.Start();
         }
 
-        public InMemoryGameService Service { get; }
+        public InMemoryGameService Service { get; } = new InMemoryGameService();
 
         /// <summary>
         /// The address for TELTEZO_SERVICE_ADDRESS.
@@ -37,7 +36,7 @@ namespace TelteZo.Stubs.GameServer
         /// <summary>
         /// Port 0 takes a free port.
         /// </summary>
-        public static GameServer Start(int port = 0, InMemoryGameService service = null)
+        public static GameServer Start(int port = 0)
         {
             if (port == 0)
             {
@@ -47,7 +46,7 @@ namespace TelteZo.Stubs.GameServer
                 probe.Stop();
             }
 
-            return new GameServer(service ?? new InMemoryGameService(), port);
+            return new GameServer(port);
         }
 
         public void Dispose()

@@ -17,35 +17,20 @@ namespace TelteZo.Stubs.GameServer
         private int _lastPlayerId;
         private int _lastDriveId;
 
-        public InMemoryGameService() : this(CreateDivisions(DateTime.UtcNow.AddDays(7)))
-        {
-        }
-
-        public InMemoryGameService(List<Division> divisions)
-        {
-            Divisions = divisions;
-        }
-
         /// <summary>
-        /// Ordered from the lowest division (id 1) up.
+        /// Ordered from the lowest division (id 1) up; the share is a week after the start.
         /// </summary>
-        public List<Division> Divisions { get; }
-
-        public static List<Division> CreateDivisions(DateTime nextShareTime)
+        public List<Division> Divisions { get; } = new[] { "Euclidea", "Pythagora", "Archimedia", "Keplera", "Newtonia" }.Select((name, i) => new Division
         {
-            var names = new[] { "Euclidea", "Pythagora", "Archimedia", "Keplera", "Newtonia" };
-            return names.Select((name, i) => new Division
+            Id = i + 1,
+            Name = name,
+            NextShareTime = DateTime.UtcNow.AddDays(7),
+            PractiseModePrice = i == 0 ? 0 : 5 << (i - 1),
+            RewardConfiguration = new DivisionRewardConfiguration
             {
-                Id = i + 1,
-                Name = name,
-                NextShareTime = nextShareTime,
-                PractiseModePrice = i == 0 ? 0 : 5 << (i - 1),
-                RewardConfiguration = new DivisionRewardConfiguration
-                {
-                    RewardOfFirst = 50 << i, RewardOfSecond = 20 << i, RewardOfThird = 10 << i, RewardOfFourth = 5 << i
-                }
-            }).ToList();
-        }
+                RewardOfFirst = 50 << i, RewardOfSecond = 20 << i, RewardOfThird = 10 << i, RewardOfFourth = 5 << i
+            }
+        }).ToList();
 
         public int CreatePlayerAndReturnId(string name)
         {
@@ -57,7 +42,7 @@ namespace TelteZo.Stubs.GameServer
         public StartupData GetStartupData(int playerId)
         {
             var player = FindPlayer(playerId);
-            return new StartupData(Divisions, InDivision(player, player.Division.Id));
+            return new StartupData(Divisions, InDivision(player, Rank(player.Division.Id)));
         }
 
         /// <summary>
@@ -65,14 +50,15 @@ namespace TelteZo.Stubs.GameServer
         /// </summary>
         public DivisionInfo GetDivisionInfo(int playerId, int divisionId)
         {
-            var self = InDivision(FindPlayer(playerId), divisionId);
             var ranked = Rank(divisionId);
+            var self = InDivision(FindPlayer(playerId), ranked);
             var position = ranked.Contains(self) ? ranked.IndexOf(self) : ranked.Count;
+            var start = Math.Max(0, position - 2);
             return new DivisionInfo
             {
                 Division = FindDivision(divisionId),
                 TopPlayers = ranked.Take(3).ToList(),
-                OverviewPlayers = ranked.Skip(Math.Max(0, position - 2)).Take(position - Math.Max(0, position - 2) + 3).ToList(),
+                OverviewPlayers = ranked.Skip(start).Take(position + 3 - start).ToList(),
                 Self = self
             };
         }
@@ -83,8 +69,9 @@ namespace TelteZo.Stubs.GameServer
         /// </summary>
         public List<Player> GetOpponentsForPlayer(int playerId, int divisionId, int opponentCount)
         {
-            var ownTime = InDivision(FindPlayer(playerId), divisionId).BestDrive?.ElapsedTime;
-            return Rank(divisionId).Where(p => p.Id != playerId)
+            var ranked = Rank(divisionId);
+            var ownTime = InDivision(FindPlayer(playerId), ranked).BestDrive?.ElapsedTime;
+            return ranked.Where(p => p.Id != playerId)
                 .OrderBy(p => ownTime == null ? -p.Ranking : Math.Abs((p.BestDrive.ElapsedTime - ownTime.Value).Ticks))
                 .Take(opponentCount).ToList();
         }
@@ -106,7 +93,8 @@ namespace TelteZo.Stubs.GameServer
             }
 
             var storedDivision = FindDivision(division.Id);
-            var times = Rank(division.Id).Select(p => p.BestDrive.ElapsedTime).ToList();
+            var ranked = Rank(division.Id);
+            var times = ranked.Select(p => p.BestDrive.ElapsedTime).ToList();
             storedDivision.TimeLimitsAreCalculated = times.Count >= 2;
             if (storedDivision.TimeLimitsAreCalculated)
             {
@@ -122,9 +110,9 @@ namespace TelteZo.Stubs.GameServer
 
             return new PostDriveData
             {
-                UpdatedPlayer = InDivision(stored, division.Id),
+                UpdatedPlayer = InDivision(stored, ranked),
                 AllParticipantsWithRecalculatedRankings = idsOfAllParticipants
-                    .Select(id => _players.TryGetValue(id, out var participant) ? InDivision(participant, division.Id) : new Player { Id = id }).ToList(),
+                    .Select(id => _players.TryGetValue(id, out var participant) ? InDivision(participant, ranked) : new Player { Id = id }).ToList(),
                 DivisionWithRecalculatedTimeLimits = storedDivision
             };
         }
@@ -187,9 +175,12 @@ namespace TelteZo.Stubs.GameServer
             return ranked;
         }
 
-        private Player InDivision(Player player, int divisionId)
+        /// <summary>
+        /// A player missing from the ranking holds no drive or ranking there.
+        /// </summary>
+        private static Player InDivision(Player player, List<Player> ranked)
         {
-            if (!Rank(divisionId).Contains(player))
+            if (!ranked.Contains(player))
             {
                 player.BestDrive = null;
                 player.Ranking = 0;
