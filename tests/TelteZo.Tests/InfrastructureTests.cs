@@ -43,6 +43,8 @@ namespace TelteZo.Tests
         {
             _server.Dispose();
             Environment.SetEnvironmentVariable("TELTEZO_SERVICE_ADDRESS", null);
+            Directory.Delete(Application.persistentDataPath, true);
+            Application.SetDataPaths(null, null);
         }
 
         private LocalPlayerDataService Players => new LocalPlayerDataService(_paths, new DivisionDataService(_paths));
