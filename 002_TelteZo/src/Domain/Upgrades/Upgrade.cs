@@ -9,8 +9,6 @@ namespace TelteZo.Domain.Upgrades
     /// </summary>
     public abstract class Upgrade
     {
-        public int Id { get; set; }
-
         public int Level { get; set; }
 
         public string Title { get; set; }
