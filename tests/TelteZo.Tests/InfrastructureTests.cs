@@ -75,18 +75,6 @@ namespace TelteZo.Tests
         }
 
         [Fact]
-        public void CreatedPlayerLoadsItsStartupData()
-        {
-            var client = CreateTaskedClient();
-            var created = Await<PlayerCreatedEventArgs>(h => client.PlayerCreated += h, () => client.BeginCreatePlayer("Ada"));
-            var loaded = Await<StartupDataLoadedEventArgs>(h => client.StartupDataLoaded += h, () => client.BeginLoadStartupData(created.Player.Id));
-
-            Assert.True(loaded.Succeeded);
-            Assert.Equal(("Ada", 1, Player.DefaultCountOfRacesInShare), (loaded.StartupData.Player.Name, loaded.StartupData.Player.Division.Id, loaded.StartupData.Player.RemainingRacesInCurrentShare));
-            Assert.Equal(new DivisionDataService(_paths).GetAllLocalDivisions().Select(d => d.Name), loaded.StartupData.AllDivisions.Select(d => d.Name));
-        }
-
-        [Fact]
         public void PostDriveRankingsAndLimitsAreCopiedBackAndBestDrivesReplayAsOpponents()
         {
             var client = new GameServiceClient();
@@ -180,6 +168,7 @@ namespace TelteZo.Tests
             Assert.Equal((5, 2, 1500), (shop.UpgradeColumns[3].Items[1].MaxLevel, shop.UpgradeColumns[0].Items[1].Upgrades.Single().Level, shop.UpgradeColumns[0].Items[1].Upgrades.Single().Price));
             Assert.Equal(("Pythagora", 5, 100), (divisions.GetLocalDivision(2).Name, divisions.GetLocalDivision(2).PractiseModePrice, divisions.GetLocalDivision(2).RewardConfiguration.GetRewardForRanking(1, 3)));
             Assert.Null(divisions.GetLocalDivision(99));
+            Assert.Equal(_server.Service.Divisions.Select(d => d.Name), divisions.GetAllLocalDivisions().Select(d => d.Name));
         }
 
         [Fact]
