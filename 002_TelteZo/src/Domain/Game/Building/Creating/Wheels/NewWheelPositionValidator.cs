@@ -25,8 +25,8 @@ namespace TelteZo.Domain.Game.Building.Creating.Wheels
         {
             return pivot != null
                 && _repository.Pivots.Contains(pivot)
-                && _repository.Wheels.All(w => w == wheel || w.Pivot != pivot)
-                && _repository.Wheels.Count(w => w != wheel) < _componentLevels.MaxWheelCount;
+                && _repository.Wheels.All(w => w.Pivot != pivot)
+                && _repository.WheelCount < _componentLevels.MaxWheelCount;
         }
     }
 }
