@@ -37,6 +37,8 @@ namespace TelteZo.Tests
         readonly ComponentSelection _selection;
         readonly ComponentsInPositionSolver _solver;
         readonly PressingStrategyPicker _picker;
+        readonly PivotConnectingStrategy _connecting;
+        readonly WheelPlacingStrategy _wheelPlacing;
         readonly Pivot _left, _right;
 
         public DomainBuildingTests()
@@ -45,11 +47,10 @@ namespace TelteZo.Tests
             _solver = new ComponentsInPositionSolver(_repository);
             var snapper = new Snapper(_grid);
             _selection = new ComponentSelection(_repository, audio);
-            var validator = new NewWheelPositionValidator(_repository, _levels);
-            _picker = new PressingStrategyPicker(_solver, _selection, new PivotMovingStrategy(_solver, snapper),
-                new PivotConnectingStrategy(_repository, _solver, snapper, _selection, _levels, audio),
-                new ComponentSelectingStrategy(_solver, _selection),
-                new WheelPlacingStrategy(() => new WheelBuilder(_repository, validator, audio)));
+            _connecting = new PivotConnectingStrategy(_repository, _solver, snapper, _selection, _levels, audio);
+            _picker = new PressingStrategyPicker(_solver, _selection, new PivotMovingStrategy(_solver, snapper), _connecting,
+                new ComponentSelectingStrategy(_solver, _selection));
+            _wheelPlacing = new WheelPlacingStrategy(_repository, new NewWheelPositionValidator(_repository, _levels), audio);
             _repository.Reset(Vector.Zero);
             _left = _repository.Pivots.First();
             _right = _repository.Pivots.Last();
@@ -67,7 +68,7 @@ namespace TelteZo.Tests
         void PlaceWheel(Vector at)
         {
             var session = new PressingSession(V(300, -300));
-            _picker.WheelPlacingStrategy.StartPressing(session);
+            _wheelPlacing.StartPressing(session);
             Release(session, at);
         }
 
@@ -82,7 +83,7 @@ namespace TelteZo.Tests
         [InlineData(ConnectionMaterial.Spring, typeof(SpringBar))]
         public void A_bar_drawn_from_a_pivot_to_empty_ground_ends_on_a_new_pivot(ConnectionMaterial material, System.Type barType)
         {
-            _picker.PivotConnectingStrategy.ConnectionMaterial = material;
+            _connecting.ConnectionMaterial = material;
 
             Press(_left.Position, V(-100, -100), V(-200, -150));
 
@@ -108,12 +109,12 @@ namespace TelteZo.Tests
         public void Springs_past_the_levels_count_are_refused_steel_is_not()
         {
             _levels.MaxSpringCount = 1;
-            _picker.PivotConnectingStrategy.ConnectionMaterial = ConnectionMaterial.Spring;
+            _connecting.ConnectionMaterial = ConnectionMaterial.Spring;
             Press(_left.Position, V(-40, -200));
             Press(_right.Position, V(40, -200));
             Assert.Equal(1, _repository.SpringCount);
 
-            _picker.PivotConnectingStrategy.ConnectionMaterial = ConnectionMaterial.Steel;
+            _connecting.ConnectionMaterial = ConnectionMaterial.Steel;
             Press(_right.Position, V(40, -200));
             Assert.Equal(2, _repository.Bars.Count());
         }

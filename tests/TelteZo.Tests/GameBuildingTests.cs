@@ -98,18 +98,17 @@ namespace TelteZo.Tests
                 var grid = new BuildingGrid();
                 var snapper = new Snapper(grid);
                 Selection = new ComponentSelection(Repository, audio);
-                var validator = new NewWheelPositionValidator(Repository, levels);
-                var picker = new PressingStrategyPicker(solver, Selection, new PivotMovingStrategy(solver, snapper),
-                    new PivotConnectingStrategy(Repository, solver, snapper, Selection, levels, audio),
-                    new ComponentSelectingStrategy(solver, Selection),
-                    new WheelPlacingStrategy(() => new WheelBuilder(Repository, validator, audio)));
+                var connecting = new PivotConnectingStrategy(Repository, solver, snapper, Selection, levels, audio);
+                var picker = new PressingStrategyPicker(solver, Selection, new PivotMovingStrategy(solver, snapper), connecting,
+                    new ComponentSelectingStrategy(solver, Selection));
+                var wheelPlacing = new WheelPlacingStrategy(Repository, new NewWheelPositionValidator(Repository, levels), audio);
                 var input = new SimulatableInputProvider(new BuildAreaInputProvider(new MouseInputProvider(), _area, _camera));
                 var sessions = new PressingSessionManager(input);
                 var view = (IBuildingUI)(object)UI;
-                var pressing = new ComponentPressingManager(input, sessions, picker, _area, view);
+                var pressing = new ComponentPressingManager(input, sessions, picker, wheelPlacing, _area, view);
                 Persistence = new DivisionComponentsPersistentHandler(Repository, new BuildComponentSerializer(), division);
                 new BuildComponentListener(Repository, prefabs, parents, new BuildComponentScaleProvider(parents), new LayerOptimizer(new[] { 0, -1, 1 }.ToList()), Selection);
-                new BuildingUIController(view, player, division, levels, Repository, Selection, pressing, sessions, picker, grid);
+                new BuildingUIController(view, player, division, levels, Repository, Selection, pressing, sessions, connecting, grid);
                 var initializer = new GameSceneInitializer(Persistence, Repository, new TutorialExecuter(tutorial, Repository), switcher, view, player);
                 _updatables = new IUpdatable[] { pressing, sessions, initializer, input, new VisualMassUpdater(Repository, mass, view) };
             }

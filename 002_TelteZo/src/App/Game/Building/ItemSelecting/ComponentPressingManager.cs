@@ -16,6 +16,7 @@ namespace TelteZo.App.Game.Building.ItemSelecting
         private readonly SimulatableInputProvider _inputProvider;
         private readonly PressingSessionManager _pressingSessionManager;
         private readonly PressingStrategyPicker _pressingStrategyPicker;
+        private readonly WheelPlacingStrategy _wheelPlacingStrategy;
         private readonly RectTransform _buildAreaTransform;
         private readonly IBuildingUI _buildingUI;
         private bool _wasInputDown;
@@ -23,12 +24,14 @@ namespace TelteZo.App.Game.Building.ItemSelecting
         public ComponentPressingManager(SimulatableInputProvider inputProvider,
             PressingSessionManager pressingSessionManager,
             PressingStrategyPicker pressingStrategyPicker,
+            WheelPlacingStrategy wheelPlacingStrategy,
             RectTransform buildAreaTransform,
             IBuildingUI buildingUI)
         {
             _inputProvider = inputProvider;
             _pressingSessionManager = pressingSessionManager;
             _pressingStrategyPicker = pressingStrategyPicker;
+            _wheelPlacingStrategy = wheelPlacingStrategy;
             _buildAreaTransform = buildAreaTransform;
             _buildingUI = buildingUI;
             BuildingIsEnabled = true;
@@ -62,7 +65,7 @@ namespace TelteZo.App.Game.Building.ItemSelecting
 
             _inputProvider.SimulateInputDown();
             _wasInputDown = true;
-            _pressingStrategyPicker.WheelPlacingStrategy.StartPressing(_pressingSessionManager.CreateNewPressingSession());
+            _wheelPlacingStrategy.StartPressing(_pressingSessionManager.CreateNewPressingSession());
         }
 
         private bool PressIsOnBuildArea()

@@ -25,7 +25,7 @@ namespace TelteZo.App.Game.Building.UI
         private readonly ComponentSelection _componentSelection;
         private readonly ComponentPressingManager _componentPressingManager;
         private readonly PressingSessionManager _pressingSessionManager;
-        private readonly PressingStrategyPicker _pressingStrategyPicker;
+        private readonly PivotConnectingStrategy _pivotConnectingStrategy;
         private readonly IBuildingGrid _buildingGrid;
 
         public BuildingUIController(IBuildingUI buildingUI,
@@ -36,7 +36,7 @@ namespace TelteZo.App.Game.Building.UI
             ComponentSelection componentSelection,
             ComponentPressingManager componentPressingManager,
             PressingSessionManager pressingSessionManager,
-            PressingStrategyPicker pressingStrategyPicker,
+            PivotConnectingStrategy pivotConnectingStrategy,
             IBuildingGrid buildingGrid)
         {
             _buildingUI = buildingUI;
@@ -46,13 +46,13 @@ namespace TelteZo.App.Game.Building.UI
             _componentSelection = componentSelection;
             _componentPressingManager = componentPressingManager;
             _pressingSessionManager = pressingSessionManager;
-            _pressingStrategyPicker = pressingStrategyPicker;
+            _pivotConnectingStrategy = pivotConnectingStrategy;
             _buildingGrid = buildingGrid;
 
             buildingUI.RemoveSelectedComponentRequested += (sender, args) => _componentSelection.RemoveSelected();
             buildingUI.StartAddingWheelRequested += (sender, args) => _componentPressingManager.StartPlacingWheel();
             buildingUI.ToggleGridRequested += (sender, args) => _buildingGrid.IsEnabled = !_buildingGrid.IsEnabled;
-            buildingUI.SelectedConnectionMaterialChanged += (sender, args) => _pressingStrategyPicker.PivotConnectingStrategy.ConnectionMaterial = args.ConnectionMaterial;
+            buildingUI.SelectedConnectionMaterialChanged += (sender, args) => _pivotConnectingStrategy.ConnectionMaterial = args.ConnectionMaterial;
             buildingUI.EnableBuildRequested += (sender, args) => _componentPressingManager.BuildingIsEnabled = true;
             buildingUI.DisableBuildRequested += (sender, args) => DisableBuild();
             buildingUI.Disabled += (sender, args) => _pressingSessionManager.ReleaseAllPressingSessions();

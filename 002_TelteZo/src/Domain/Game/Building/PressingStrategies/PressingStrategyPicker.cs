@@ -14,38 +14,26 @@ namespace TelteZo.Domain.Game.Building.PressingStrategies
         readonly IComponentsInPositionSolver _solver;
         readonly ComponentSelection _selection;
         readonly PivotMovingStrategy _pivotMovingStrategy;
+        readonly PivotConnectingStrategy _pivotConnectingStrategy;
         readonly ComponentSelectingStrategy _componentSelectingStrategy;
 
 
         public PressingStrategyPicker(IComponentsInPositionSolver solver, ComponentSelection selection, PivotMovingStrategy pivotMovingStrategy,
-            PivotConnectingStrategy pivotConnectingStrategy, ComponentSelectingStrategy componentSelectingStrategy, WheelPlacingStrategy wheelPlacingStrategy)
+            PivotConnectingStrategy pivotConnectingStrategy, ComponentSelectingStrategy componentSelectingStrategy)
         {
             _solver = solver;
             _selection = selection;
             _pivotMovingStrategy = pivotMovingStrategy;
-            PivotConnectingStrategy = pivotConnectingStrategy;
+            _pivotConnectingStrategy = pivotConnectingStrategy;
             _componentSelectingStrategy = componentSelectingStrategy;
-            WheelPlacingStrategy = wheelPlacingStrategy;
         }
-
-
-        /// <summary>
-        /// Holds the bar material the player chose.
-        /// </summary>
-        public PivotConnectingStrategy PivotConnectingStrategy { get; }
-
-
-        /// <summary>
-        /// For the press that starts on the add-wheel button.
-        /// </summary>
-        public WheelPlacingStrategy WheelPlacingStrategy { get; }
 
 
         public IPressingStrategy PickStrategy(Vector pressPosition)
         {
             var pivot = _solver.GetOutermostComponentInPosition(pressPosition) as Pivot;
             if (pivot == null) return _componentSelectingStrategy;
-            return pivot == _selection.Selected ? (IPressingStrategy)_pivotMovingStrategy : PivotConnectingStrategy;
+            return pivot == _selection.Selected ? (IPressingStrategy)_pivotMovingStrategy : _pivotConnectingStrategy;
         }
     }
 }

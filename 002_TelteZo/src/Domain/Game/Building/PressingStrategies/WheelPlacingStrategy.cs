@@ -1,4 +1,3 @@
-using System;
 using TelteZo.Domain.Game.Building.Creating.Wheels;
 using TelteZo.Domain.Game.Audio;
 using TelteZo.Domain.Game.Building.Input;
@@ -12,27 +11,22 @@ namespace TelteZo.Domain.Game.Building.PressingStrategies
     /// </summary>
     public class WheelPlacingStrategy : IPressingStrategy
     {
-        readonly Func<WheelBuilder> _wheelBuilderFactory;
+        readonly BuildComponentRepository _repository;
+        readonly INewWheelPositionValidator _validator;
+        readonly IGameAudioPlayer _gameAudioPlayer;
 
 
-        public WheelPlacingStrategy(Func<WheelBuilder> wheelBuilderFactory)
-        {
-            _wheelBuilderFactory = wheelBuilderFactory;
-        }
-
-        /// <summary>
-        /// The one the container takes: a factory it made would resolve from the composition's
-        /// lifetime scope, which is disposed once the router is built.
-        /// </summary>
         public WheelPlacingStrategy(BuildComponentRepository repository, INewWheelPositionValidator validator, IGameAudioPlayer gameAudioPlayer)
-            : this(() => new WheelBuilder(repository, validator, gameAudioPlayer))
         {
+            _repository = repository;
+            _validator = validator;
+            _gameAudioPlayer = gameAudioPlayer;
         }
 
 
         public void StartPressing(IPressingSession pressingSession)
         {
-            var wheelBuilder = _wheelBuilderFactory();
+            var wheelBuilder = new WheelBuilder(_repository, _validator, _gameAudioPlayer);
             wheelBuilder.StartBuilding(pressingSession.CurrentPosition);
             pressingSession.PositionChanged += (sender, args) => wheelBuilder.MoveTo(args.Position);
             pressingSession.Released += (sender, args) => wheelBuilder.FinishBuilding();
