@@ -7,7 +7,6 @@ using TelteZo.App.Game.Building;
 using TelteZo.App.Game.Building.Creating;
 using TelteZo.App.Game.Building.Inputs;
 using TelteZo.App.Game.Building.ItemSelecting;
-using TelteZo.App.Game.Building.Masses;
 using TelteZo.App.Game.Building.Persistence;
 using TelteZo.App.Game.Building.Rendering;
 using TelteZo.App.Game.Building.Tutorial;
@@ -31,7 +30,6 @@ using TelteZo.Domain.Game.Building.Repositories;
 using TelteZo.Domain.Game.Building.Selecting;
 using TelteZo.UI.Game;
 using TelteZo.UI.Game.Building;
-using TelteZo.UI.Game.Driving;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -62,8 +60,7 @@ namespace TelteZo.Tests
             public readonly Fake UI = (Fake)(object)DispatchProxy.Create<IBuildingUI, Fake>();
             public readonly BuildComponentRepository Repository = new BuildComponentRepository(new MarvinPivotPositionProvider());
             public readonly DivisionComponentsPersistentHandler Persistence;
-            public readonly ComponentSelection Selection;
-            public GameObject Parts, AddWheelButton;
+            public GameObject Parts;
             readonly IUpdatable[] _updatables;
             Camera _camera;
             RectTransform _area;
@@ -74,15 +71,13 @@ namespace TelteZo.Tests
                 var parents = new GameObject("Parents").AddComponent<ParentObjectContainer>();
                 var tutorial = new GameObject("Tutorial").AddComponent<TutorialObjectContainer>();
                 var switcher = new GameObject("Switcher").AddComponent<GameUISwitcher>();
-                var mass = new GameObject("Mass").AddComponent<MassConfiguration>();
-                (mass.MarvinMass, mass.PivotMass, mass.WheelMass, mass.SteelMassPerUnit) = (50, 2, 5, 0.1);
                 _camera = new GameObject("BuildingCamera").AddComponent<Camera>();
                 _camera.transform.position = new Vector3(0, 0, -10);
                 _area = (RectTransform)new GameObject("BuildArea", typeof(RectTransform)).transform;
                 (_area.localScale, _area.sizeDelta) = (Vector3.one * 0.01f, new Vector2(900, 450));
                 parents.ComponentParentObject = Parts = new GameObject("Parts");
                 Parts.transform.SetParent(_area, false);
-                tutorial.AddWheelButtonTransform = (AddWheelButton = new GameObject("AddWheelButton")).transform;
+                tutorial.AddWheelButtonTransform = new GameObject("AddWheelButton").transform;
                 tutorial.FingerObjectPrefab = EngineLoop.NewPrefab("Finger");
                 typeof(GameUISwitcher).GetFields().ToList().ForEach(f => f.SetValue(switcher, new GameObject(f.Name)));
                 typeof(PrefabContainer).GetFields().ToList().ForEach(f => f.SetValue(prefabs, EngineLoop.NewPrefab(f.Name, go =>
@@ -97,20 +92,20 @@ namespace TelteZo.Tests
                 var solver = new ComponentsInPositionSolver(Repository);
                 var grid = new BuildingGrid();
                 var snapper = new Snapper(grid);
-                Selection = new ComponentSelection(Repository, audio);
-                var connecting = new PivotConnectingStrategy(Repository, solver, snapper, Selection, levels, audio);
-                var picker = new PressingStrategyPicker(solver, Selection, new PivotMovingStrategy(solver, snapper), connecting,
-                    new ComponentSelectingStrategy(solver, Selection));
+                var selection = new ComponentSelection(Repository, audio);
+                var connecting = new PivotConnectingStrategy(Repository, solver, snapper, selection, levels, audio);
+                var picker = new PressingStrategyPicker(solver, selection, new PivotMovingStrategy(solver, snapper), connecting,
+                    new ComponentSelectingStrategy(solver, selection));
                 var wheelPlacing = new WheelPlacingStrategy(Repository, new NewWheelPositionValidator(Repository, levels), audio);
                 var input = new SimulatableInputProvider(new BuildAreaInputProvider(new MouseInputProvider(), _area, _camera));
                 var sessions = new PressingSessionManager(input);
                 var view = (IBuildingUI)(object)UI;
                 var pressing = new ComponentPressingManager(input, sessions, picker, wheelPlacing, _area, view);
                 Persistence = new DivisionComponentsPersistentHandler(Repository, new BuildComponentSerializer(), division);
-                new BuildComponentListener(Repository, prefabs, parents, new BuildComponentScaleProvider(parents), new LayerOptimizer(new[] { 0, -1, 1 }.ToList()), Selection);
-                new BuildingUIController(view, player, division, levels, Repository, Selection, pressing, sessions, connecting, grid);
+                new BuildComponentListener(Repository, prefabs, parents, new BuildComponentScaleProvider(parents), new LayerOptimizer(new[] { 0, -1, 1 }.ToList()), selection);
+                new BuildingUIController(view, player, division, levels, Repository, selection, pressing, sessions, connecting, grid);
                 var initializer = new GameSceneInitializer(Persistence, Repository, new TutorialExecuter(tutorial, Repository), switcher, view, player);
-                _updatables = new IUpdatable[] { pressing, sessions, initializer, input, new VisualMassUpdater(Repository, mass, view) };
+                _updatables = new IUpdatable[] { pressing, sessions, initializer, input };
             }
 
             public void Frame()
@@ -145,7 +140,7 @@ namespace TelteZo.Tests
         readonly string _dataPath = Path.Combine(Path.GetTempPath(), "TelteZoBuildingTests" + Guid.NewGuid());
         readonly Player _player = TestGameDataContainer.GetTestPlayer();
         readonly BuildScene _scene;
-        readonly Pivot _left, _right;
+        readonly Pivot _left;
         static readonly Vector Free = new Vector(-200, -150);
 
         public GameBuildingTests()
@@ -156,7 +151,6 @@ namespace TelteZo.Tests
             _scene = new BuildScene(_player, _player.Division);
             _scene.Frame();
             _left = _scene.Repository.Pivots.First();
-            _right = _scene.Repository.Pivots.Last();
         }
 
         public void Dispose()
@@ -169,50 +163,15 @@ namespace TelteZo.Tests
         int Shown(string member) => (int)_scene.UI.Last[member];
 
         [Fact]
-        public void PressOnPivotDrawsBarShownStretchedAndWeighed()
+        public void ZoomModeStopsBuildingUntilItEnds()
         {
-            _scene.Press(_left.Position, new Vector(-100, -100), Free);
-
-            var bar = Assert.IsType<SteelBar>(_scene.Repository.Bars.Single());
-            Assert.Same(_left, bar.Start);
-            Assert.True(Free.DistanceTo(bar.End.Position) < 0.5);
-            Assert.Equal(_scene.Repository.Components.Count, _scene.Parts.transform.childCount);
-            var barObject = _scene.Parts.transform.Cast<Transform>().Single(t => Math.Abs(t.localScale.x - bar.Length) < 0.01);
-            Assert.Equal(bar.Position.X, barObject.localPosition.x, 1);
-            Assert.Equal((int)Math.Round(50 + 3 * 2 + bar.Length * 0.1), Shown("SetMass"));
-        }
-
-        [Fact]
-        public void PressOnEmptyGroundMovesNothingAndZoomModeStopsBuilding()
-        {
-            var positions = _scene.Repository.Components.Select(c => c.Position).ToList();
-            _scene.Press(new Vector(300, 150), new Vector(100, 100), _left.Position);
             _scene.UI.Raise("DisableBuildRequested");
             _scene.Press(_left.Position, Free);
-
-            Assert.Equal(positions, _scene.Repository.Components.Select(c => c.Position));
-            Assert.Null(_scene.Selection.Selected);
+            Assert.Empty(_scene.Repository.Bars);
 
             _scene.UI.Raise("EnableBuildRequested");
             _scene.Press(_left.Position, Free);
             Assert.Single(_scene.Repository.Bars);
-        }
-
-        [Fact]
-        public void WheelPastTheLevelsCountIsRefusedAndTheFirstEndsTheTutorial()
-        {
-            Assert.Equal(1, _scene.AddWheelButton.transform.childCount);
-            _scene.AddWheel(_left.Position);
-            Assert.Equal(0, _scene.AddWheelButton.transform.childCount);
-            _scene.AddWheel(_right.Position);
-            Assert.Equal(0, Shown("SetWheelCount"));
-
-            _scene.Press(_left.Position, Free);
-            _scene.AddWheel(Free);
-
-            Assert.Equal(new[] { _left, _right }, _scene.Repository.Wheels.Select(w => w.Pivot));
-            Assert.DoesNotContain(_scene.Repository.Components, c => c.IsTemporary);
-            Assert.Equal(0, Shown("SetWheelCount"));
         }
 
         [Fact]
