@@ -22,7 +22,7 @@ namespace TelteZo.App.Game.Building.Tutorial
 
         public void StartWheelTutorialIfNeeded()
         {
-            if (_finger != null || _repository.WheelCount > 0) return;
+            if (_repository.WheelCount > 0) return;
 
             _finger = Object.Instantiate(_tutorialObjectContainer.GetFingerObjectPrefab(), _tutorialObjectContainer.GetAddWheelButtonTransform());
             _repository.ComponentAdded += OnComponentAdded;
@@ -34,7 +34,6 @@ namespace TelteZo.App.Game.Building.Tutorial
 
             _repository.ComponentAdded -= OnComponentAdded;
             Object.Destroy(_finger);
-            _finger = null;
         }
     }
 }

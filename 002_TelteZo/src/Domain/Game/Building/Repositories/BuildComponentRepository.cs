@@ -65,7 +65,7 @@ namespace TelteZo.Domain.Game.Building.Repositories
         /// </summary>
         public void RemoveComponent(BuildComponent component)
         {
-            if (component == null || !component.IsRemovable || !_components.Contains(component)) return;
+            if (!component.IsRemovable || !_components.Contains(component)) return;
 
             var pivot = component as Pivot;
             if (pivot != null)
