@@ -4,13 +4,12 @@ namespace UnityEngine
     public partial class Rigidbody2D
     {
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
+        public float angularDrag { get; set; }
     }
 
     public partial class PhysicsMaterial2D : Object
     {
-        public float friction { get; set; } = 0.4f;
-        public float bounciness { get; set; }
+        public float friction { get; set; }
     }
 
     public partial class Collider2D

@@ -92,17 +92,9 @@ namespace TelteZo.App.Game.Results
             return arguments;
         }
 
-        /// <summary>
-        /// 1 plus the opponents whose best drive was faster.
-        /// </summary>
-        public static int GetRankingInDrive(TimeSpan time, DriveFinishedEventArgs e)
-        {
-            return 1 + e.Opponents.Count(o => o.BestDrive.ElapsedTime < time);
-        }
-
         private void ApplyRace(DriveFinishedEventArgs e, DriveResult result, PostDriveDataCalculatingArguments arguments)
         {
-            var ranking = GetRankingInDrive(e.Drive.ElapsedTime, e);
+            var ranking = 1 + e.Opponents.Count(o => o.BestDrive.ElapsedTime < e.Drive.ElapsedTime);
             result.PlayerRankingInThisDrive = ranking;
             result.ShowFirstValidCompetitionNote = _player.BestDrive == null;
 

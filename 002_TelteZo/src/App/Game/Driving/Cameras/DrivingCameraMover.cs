@@ -26,10 +26,7 @@ namespace TelteZo.App.Game.Driving.Cameras
         public void Follow(Transform target)
         {
             _target = target;
-            if (_target != null)
-            {
-                _drivingCamera.transform.position = GetTargetPosition();
-            }
+            _drivingCamera.transform.position = GetTargetPosition();
         }
 
         public void StopFollowing()

@@ -51,14 +51,13 @@ namespace TelteZo.App.Game.Driving.Controlling
                 body.drag = _drivingConfiguration.GetDrag();
             }
 
-            var grip = _drivingConfiguration.IsEnabled ? _drivingConfiguration.GetGrip() : _componentLevels.WheelGrip;
+            var wheelMaterial = new PhysicsMaterial2D { friction = _drivingConfiguration.IsEnabled ? _drivingConfiguration.GetGrip() : _componentLevels.WheelGrip };
             foreach (var wheel in _wheelJoints.Select(j => j.gameObject))
             {
-                var wheelBody = wheel.GetComponent<Rigidbody2D>();
-                if (wheelBody != null) wheelBody.angularDrag = _drivingConfiguration.GetWheelAngularDrag();
+                wheel.GetComponent<Rigidbody2D>().angularDrag = _drivingConfiguration.GetWheelAngularDrag();
                 foreach (var wheelCollider in wheel.GetComponents<Collider2D>())
                 {
-                    wheelCollider.sharedMaterial = new PhysicsMaterial2D { friction = grip };
+                    wheelCollider.sharedMaterial = wheelMaterial;
                 }
             }
 

@@ -63,7 +63,7 @@ namespace TelteZo.App.Game.Driving.Opponents
         /// Interpolated between the two snapshots around the time; before the first and after the
         /// last snapshot the opponent stands at that snapshot.
         /// </summary>
-        public static Vector3 GetPosition(IList<TransformSnapshot> orderedSnapshots, double secondsFromStart, out float zRotation)
+        private static Vector3 GetPosition(IList<TransformSnapshot> orderedSnapshots, double secondsFromStart, out float zRotation)
         {
             var next = orderedSnapshots.FirstOrDefault(s => s.SecondsFromStart >= secondsFromStart) ?? orderedSnapshots.Last();
             var index = orderedSnapshots.IndexOf(next);

@@ -25,7 +25,7 @@ namespace TelteZo.App.Game.Driving.Recording
 
         public void Record(double secondsFromStart)
         {
-            if (_target == null || secondsFromStart - Snapshots[Snapshots.Count - 1].SecondsFromStart < Interval) return;
+            if (secondsFromStart - Snapshots[Snapshots.Count - 1].SecondsFromStart < Interval) return;
 
             Take(secondsFromStart);
         }
