@@ -126,7 +126,7 @@ namespace TelteZo.App.Game.Driving
             var transforms = _driveDataService.GetTransformsOfBestDriveOfPlayer(_division);
             if (transforms.Count > 0)
             {
-                ownBestDrives.Add(new Drive { Transforms = transforms, ElapsedTime = TimeSpan.FromSeconds(transforms.Max(t => t.SecondsFromStart)) });
+                ownBestDrives.Add(new Drive { Transforms = transforms });
             }
             Prepare(false, new List<Player>(), ownBestDrives);
         }

@@ -135,7 +135,6 @@ namespace TelteZo.App.Game.Results
             if (_qualificationPassed)
             {
                 _qualificationPassed = false;
-                _buildingUI.GoButtonIsEnabled = _player.RemainingRacesInCurrentShare > 0;
                 _buildingUI.ShowPassedQualificationNote();
             }
         }

@@ -25,7 +25,6 @@ namespace TelteZo.App.Game.Driving.UI
             _drivingTimer = drivingTimer;
 
             _driveManager.DrivePrepared += OnDrivePrepared;
-            _driveManager.DriveFinished += (sender, args) => _drivingUI.DrivingStarted = false;
             _drivingUI.CountdownEnded += OnCountdownEnded;
             _drivingUI.SwitchToBuildingModeRequested += OnSwitchToBuildingModeRequested;
         }
