@@ -121,8 +121,8 @@ public class GameDrivingTests : IDisposable
         _manager = new DriveManager(_player, _division, _buildingUI.It, client, _driveData.It, playerData, _switcher, stageLoader,
             _driver, _damage, _timer, new DriveRecorder(), new OpponentReplayer(prefabs), new DrivingCameraMover(camera));
         _drivingUIController = new DrivingUIController(_drivingUI.It, _manager, _damage, _timer);
-        var results = new ResultsUIController(_resultsUI.It, _buildingUI.It, _player, _division, _manager, client, playerData);
-        new DriveFinishedEventListenersRouter(_manager, results, new RateDialogShower(_buildingUI.It), client, _driveData.It);
+        var results = new ResultsUIController(_resultsUI.It, _buildingUI.It, _player, _division, _manager, client, playerData, _driveData.It);
+        new DriveFinishedEventListenersRouter(_manager, results, new RateDialogShower(_buildingUI.It));
     }
 
     static List<Player> Opponents(params int[] seconds) => seconds.Select(s => new Player

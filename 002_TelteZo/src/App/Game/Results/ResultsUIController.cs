@@ -7,6 +7,7 @@ using TelteZo.CoreObjects.Divisioning;
 using TelteZo.CoreObjects.Players;
 using TelteZo.Domain.Common;
 using TelteZo.Domain.Game.Results;
+using TelteZo.Infrastructure.DataAccess.Drives;
 using TelteZo.Infrastructure.DataAccess.Players;
 
 namespace TelteZo.App.Game.Results
@@ -14,7 +15,8 @@ namespace TelteZo.App.Game.Results
     /// <summary>
     /// The results screen of a finished drive. A race that reached the goal is ranked by time among
     /// the opponents' best drives, pays the division's reward for that place, and may become the
-    /// player's best drive; the rankings of all participants are then recalculated on the server.
+    /// player's best drive; the rankings of all participants are then recalculated on the server,
+    /// and a new best drive's transforms saved here and on the server (only here when that failed).
     /// A practise that reached the goal qualifies the player for racing in the division.
     /// </summary>
     public class ResultsUIController
@@ -26,6 +28,7 @@ namespace TelteZo.App.Game.Results
         private readonly DriveManager _driveManager;
         private readonly ITaskedGameServiceClient _gameServiceClient;
         private readonly IPlayerDataService _playerDataService;
+        private readonly IDriveDataService _driveDataService;
 
         private PostDriveDataCalculatingArguments _calculatedArguments;
         private bool _qualificationPassed;
@@ -36,7 +39,8 @@ namespace TelteZo.App.Game.Results
             Division division,
             DriveManager driveManager,
             ITaskedGameServiceClient gameServiceClient,
-            IPlayerDataService playerDataService)
+            IPlayerDataService playerDataService,
+            IDriveDataService driveDataService)
         {
             _resultsUI = resultsUI;
             _buildingUI = buildingUI;
@@ -45,6 +49,7 @@ namespace TelteZo.App.Game.Results
             _driveManager = driveManager;
             _gameServiceClient = gameServiceClient;
             _playerDataService = playerDataService;
+            _driveDataService = driveDataService;
 
             _resultsUI.ContinueRequested += OnContinueRequested;
             _gameServiceClient.PostDriveDataCalculatingFinished += OnPostDriveDataCalculatingFinished;
@@ -53,7 +58,7 @@ namespace TelteZo.App.Game.Results
         /// <summary>
         /// Applies the drive to the player, shows it and, for a race, starts the recalculation.
         /// </summary>
-        public PostDriveDataCalculatingArguments ShowResults(DriveFinishedEventArgs e)
+        public void ShowResults(DriveFinishedEventArgs e)
         {
             var result = new DriveResult
             {
@@ -89,7 +94,6 @@ namespace TelteZo.App.Game.Results
                 _calculatedArguments = arguments;
                 _gameServiceClient.BeginCalculateAndSavePostDriveData(_division, _player, arguments.AllParticipants);
             }
-            return arguments;
         }
 
         private void ApplyRace(DriveFinishedEventArgs e, DriveResult result, PostDriveDataCalculatingArguments arguments)
@@ -122,10 +126,12 @@ namespace TelteZo.App.Game.Results
             {
                 _playerDataService.SavePlayer(_player);
                 _resultsUI.SetRecalculatedResults(_player, arguments.AllParticipants, _division);
+                if (arguments.BestDriveOfPlayerChanged) _gameServiceClient.BeginSaveTransformsDrive(_player.BestDrive, _division);
             }
             else
             {
                 _resultsUI.CalculatingPostDriveDataFailed();
+                if (arguments.BestDriveOfPlayerChanged) _driveDataService.SaveTransformsOfDrive(_player.BestDrive, _division);
             }
         }
 
