@@ -68,12 +68,7 @@ namespace TelteZo.App.Game.Results
                 RemainingHealth = e.RemainingHealth,
                 MoneyBeforeDrive = _player.Money
             };
-            var arguments = new PostDriveDataCalculatingArguments
-            {
-                Division = _division,
-                Player = _player,
-                AllParticipants = e.Opponents.Concat(new[] { _player }).ToList()
-            };
+            var arguments = new PostDriveDataCalculatingArguments { AllParticipants = e.Opponents.Concat(new[] { _player }).ToList() };
 
             if (e.WasRacing && !e.RoverDestroyed)
             {
