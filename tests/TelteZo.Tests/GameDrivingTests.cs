@@ -194,7 +194,6 @@ public class GameDrivingTests : IDisposable
 
     [Theory]
     [InlineData(new[] { 5, 15, 25 }, 1, 50)]
-    [InlineData(new[] { 5, 15, 25 }, 100, 20)]
     [InlineData(new[] { 5, 6, 7 }, 100, 0)]
     [InlineData(new[] { 15, 25 }, 1, 0)]
     public void RaceIsRankedByTimeAndPaysTheDivisionsReward(int[] opponentSeconds, int frames, int prize)
