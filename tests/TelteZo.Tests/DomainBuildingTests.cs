@@ -50,7 +50,7 @@ namespace TelteZo.Tests
             _connecting = new PivotConnectingStrategy(_repository, _solver, snapper, _selection, _levels, audio);
             _picker = new PressingStrategyPicker(_solver, _selection, new PivotMovingStrategy(_solver, snapper), _connecting,
                 new ComponentSelectingStrategy(_solver, _selection));
-            _wheelPlacing = new WheelPlacingStrategy(_repository, new NewWheelPositionValidator(_repository, _levels), audio);
+            _wheelPlacing = new WheelPlacingStrategy(new WheelBuilder(_repository, new NewWheelPositionValidator(_repository, _levels), audio));
             _repository.Reset(Vector.Zero);
             _left = _repository.Pivots.First();
             _right = _repository.Pivots.Last();

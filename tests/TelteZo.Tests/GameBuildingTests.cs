@@ -96,7 +96,7 @@ namespace TelteZo.Tests
                 var connecting = new PivotConnectingStrategy(Repository, solver, snapper, selection, levels, audio);
                 var picker = new PressingStrategyPicker(solver, selection, new PivotMovingStrategy(solver, snapper), connecting,
                     new ComponentSelectingStrategy(solver, selection));
-                var wheelPlacing = new WheelPlacingStrategy(Repository, new NewWheelPositionValidator(Repository, levels), audio);
+                var wheelPlacing = new WheelPlacingStrategy(new WheelBuilder(Repository, new NewWheelPositionValidator(Repository, levels), audio));
                 var input = new SimulatableInputProvider(new BuildAreaInputProvider(new MouseInputProvider(), _area, _camera));
                 var sessions = new PressingSessionManager(input);
                 var view = (IBuildingUI)(object)UI;

@@ -1,7 +1,5 @@
 using TelteZo.Domain.Game.Building.Creating.Wheels;
-using TelteZo.Domain.Game.Audio;
 using TelteZo.Domain.Game.Building.Input;
-using TelteZo.Domain.Game.Building.Repositories;
 
 namespace TelteZo.Domain.Game.Building.PressingStrategies
 {
@@ -11,25 +9,20 @@ namespace TelteZo.Domain.Game.Building.PressingStrategies
     /// </summary>
     public class WheelPlacingStrategy : IPressingStrategy
     {
-        readonly BuildComponentRepository _repository;
-        readonly INewWheelPositionValidator _validator;
-        readonly IGameAudioPlayer _gameAudioPlayer;
+        readonly WheelBuilder _wheelBuilder;
 
 
-        public WheelPlacingStrategy(BuildComponentRepository repository, INewWheelPositionValidator validator, IGameAudioPlayer gameAudioPlayer)
+        public WheelPlacingStrategy(WheelBuilder wheelBuilder)
         {
-            _repository = repository;
-            _validator = validator;
-            _gameAudioPlayer = gameAudioPlayer;
+            _wheelBuilder = wheelBuilder;
         }
 
 
         public void StartPressing(IPressingSession pressingSession)
         {
-            var wheelBuilder = new WheelBuilder(_repository, _validator, _gameAudioPlayer);
-            wheelBuilder.StartBuilding(pressingSession.CurrentPosition);
-            pressingSession.PositionChanged += (sender, args) => wheelBuilder.MoveTo(args.Position);
-            pressingSession.Released += (sender, args) => wheelBuilder.FinishBuilding();
+            _wheelBuilder.StartBuilding(pressingSession.CurrentPosition);
+            pressingSession.PositionChanged += (sender, args) => _wheelBuilder.MoveTo(args.Position);
+            pressingSession.Released += (sender, args) => _wheelBuilder.FinishBuilding();
         }
     }
 }
