@@ -13,12 +13,12 @@ namespace TelteZo.App.MainMenu.Startup
     /// <summary>
     /// Owns the main menu's loop: starts with the login screen for a new player or with the
     /// startup data of the saved one, and updates the tasks and the share countdown each frame.
+    /// The login and star shop controllers are taken only to be built: they act on their screens'
+    /// events.
     /// </summary>
     public class MainMenuRouter
     {
         private readonly MainMenuUIController _mainMenuUIController;
-        private readonly LoginUIController _loginUIController;
-        private readonly StarShopUIController _starShopUIController;
         private readonly IMainMenuUISwitcher _mainMenuUISwitcher;
         private readonly IPlayerDataService _playerDataService;
         private readonly IStarShop _starShop;
@@ -34,8 +34,6 @@ namespace TelteZo.App.MainMenu.Startup
             DivisionShareTimeUpdater divisionShareTimeUpdater)
         {
             _mainMenuUIController = mainMenuUIController;
-            _loginUIController = loginUIController;
-            _starShopUIController = starShopUIController;
             _mainMenuUISwitcher = mainMenuUISwitcher;
             _playerDataService = playerDataService;
             _starShop = starShop;
