@@ -187,16 +187,13 @@ namespace TelteZo.App.MainMenu.UI
             if (_player != null)
             {
                 SetCurrentStars(_player.Stars);
+                ShowAdButtonIfAllowed();
             }
-            OnAdPanelClosed(sender, e);
         }
 
         void OnAdPanelClosed(object sender, EventArgs e)
         {
-            if (_player != null)
-            {
-                ShowAdButtonIfAllowed();
-            }
+            ShowAdButtonIfAllowed();
         }
     }
 }
