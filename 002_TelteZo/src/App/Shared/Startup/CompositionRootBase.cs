@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using Autofac;
 
 namespace TelteZo.App.Shared.Startup
@@ -22,7 +21,6 @@ namespace TelteZo.App.Shared.Startup
         private static bool IsWireable(Type type)
         {
             return type.IsPublic
-                && !type.IsDefined(typeof(CompilerGeneratedAttribute), false)
                 && !typeof(UnityEngine.Object).IsAssignableFrom(type)
                 && !typeof(EventArgs).IsAssignableFrom(type)
                 && !typeof(Exception).IsAssignableFrom(type);
