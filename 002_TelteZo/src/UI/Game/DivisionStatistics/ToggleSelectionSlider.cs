@@ -13,7 +13,6 @@ namespace TelteZo.UI.Game.DivisionStatistics
         public float SlideDistance;
 
         private bool _value;
-        private bool _defaultValue;
 
         public bool Value
         {
@@ -36,10 +35,8 @@ namespace TelteZo.UI.Game.DivisionStatistics
 
         public bool DefaultValue
         {
-            get { return _defaultValue; }
             set
             {
-                _defaultValue = value;
                 _value = value;
                 Handle.localPosition = GetHandlePosition();
             }
