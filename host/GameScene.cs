@@ -182,13 +182,7 @@ namespace TelteZo.Host
             ui.PercentageSlider = slider;
         }
 
-        private static GameObject Spinner(Transform parent)
-        {
-            var spinner = Ui("LoadingSpinner", parent, false);
-            spinner.AddComponent<Canvas>();
-            Image("Spinner", spinner.transform).gameObject.AddComponent<TelteZo.UI.MainMenu.Spinner>();
-            return spinner;
-        }
+        private static GameObject Spinner(Transform parent) => MainMenuScene.Spinner(Ui("LoadingSpinner", parent, false));
 
         private static void UpgradeItem(UpgradeItemUI item)
         {
@@ -275,7 +269,6 @@ namespace TelteZo.Host
         {
             return new Dictionary<string, Action<string[]>>
             {
-                ["release"] = args => { Input.ReleaseMouseButton(0); EngineLoop.Tick(HostSession.FrameTime); },
                 ["goal"] = args => EngineLoop.RaiseTrigger("Enter", Object.FindObjectOfType<GoalDetector>().GetComponent<Collider2D>(), Marvin()),
                 ["hit"] = args => EngineLoop.RaiseCollision("Enter", Marvin(), GameObject.Find("Ground").GetComponent<Collider2D>(),
                     new Vector2(0, float.Parse(args[0], CultureInfo.InvariantCulture)), Marvin().transform.position),

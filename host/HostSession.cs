@@ -53,7 +53,7 @@ namespace TelteZo.Host
                 ["type"] = (a, rest) => Find(a[0]).GetComponent<TMP_InputField>().text = rest.Substring(a[0].Length).Trim(),
                 ["press"] = (a, rest) => { Input.SetMousePosition(Point(a)); Input.PressMouseButton(0); },
                 ["move"] = (a, rest) => Input.SetMousePosition(Point(a)),
-                ["release"] = (a, rest) => Input.ReleaseMouseButton(0),
+                ["release"] = (a, rest) => { Input.ReleaseMouseButton(0); EngineLoop.Tick(FrameTime); },
                 ["back"] = (a, rest) => { Input.PressKey(KeyCode.Escape); EngineLoop.Tick(FrameTime); Input.ReleaseKey(KeyCode.Escape); },
                 ["pause"] = (a, rest) => EngineLoop.RaisePause(true),
                 ["resume"] = (a, rest) => EngineLoop.RaisePause(false),
@@ -85,7 +85,7 @@ namespace TelteZo.Host
         /// <summary>The server stand-in's logic, null when offline.</summary>
         public InMemoryGameService Server => _server?.Service;
 
-        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "drive", "rivals", "share", "frames", "wait", "show", "restart" };
+        public IEnumerable<string> CommandNames => _commands.Keys;
 
         /// <summary>Carries out one line; an action is followed by one frame. False when it could not be done.</summary>
         public bool Execute(string line)

@@ -20,7 +20,7 @@ namespace TelteZo.Host
             using (var input = file == null ? Console.In : new StreamReader(file))
             using (var session = new HostSession(offline, dataPath))
             {
-                Console.WriteLine("TelteZo host " + (offline ? "offline" : "online") + "; commands: " + string.Join(", ", HostSession.CommandNames) + "; 'quit' ends");
+                Console.WriteLine("TelteZo host " + (offline ? "offline" : "online") + "; commands: " + string.Join(", ", session.CommandNames) + "; 'quit' ends");
                 string line;
                 while ((line = input.ReadLine()) != null && line.Trim() != "quit")
                 {
