@@ -98,10 +98,6 @@ namespace TelteZo.Host
             ui.NextDivisionGuideText = Text("NextDivisionGuideText", t, "Finish in the top 5% of your division to advance here", false).gameObject;
             ui.SettingsButton = Button("SettingsButton", t, "Settings");
             ui.InfoButton = Button("InfoButton", t, "Info");
-            var info = Ui("InfoPanel", canvas, false);
-            Text("InfoText", info.transform, "Build a rover around Marvin, race the best drives of your division, and finish in the top 5% to advance at the share.");
-            Button("CloseInfoButton", info.transform, "Close", () => info.SetActive(false));
-            ui.InfoButton.onClick.AddListener(() => info.SetActive(true));
 
             ui.MessageBox = BuildMessageBox(canvas);
             return ui;
@@ -206,6 +202,14 @@ namespace TelteZo.Host
             return slider;
         }
 
+        /// <summary>A loading spinner: its own canvas with the spinning image.</summary>
+        internal static GameObject Spinner(GameObject go)
+        {
+            go.AddComponent<Canvas>();
+            Image("Spinner", go.transform).gameObject.AddComponent<Spinner>();
+            return go;
+        }
+
         private static void RegisterPrefabs()
         {
             foreach (var dot in new[] { "ActiveDot", "PassiveDot" })
@@ -216,11 +220,7 @@ namespace TelteZo.Host
                     go.AddComponent<Button>();
                 }));
             }
-            Resources.Register("Prefabs/SpinnerCanvas", UnityEngine.EngineLoop.NewPrefab("SpinnerCanvas", go =>
-            {
-                go.AddComponent<Canvas>();
-                Image("Spinner", go.transform).gameObject.AddComponent<Spinner>();
-            }));
+            Resources.Register("Prefabs/SpinnerCanvas", UnityEngine.EngineLoop.NewPrefab("SpinnerCanvas", go => Spinner(go)));
         }
     }
 }
