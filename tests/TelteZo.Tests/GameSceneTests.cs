@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using TelteZo.App.Game.Misc;
-using TelteZo.App.Shared.Startup;
 using TelteZo.CoreObjects.Players;
 using TelteZo.Domain.Gallery;
 using TelteZo.Host;
@@ -19,21 +18,8 @@ namespace TelteZo.Tests
     /// Jobs 9 to 20 from the game scene's start (the main menu's Go), as the host builds the scene,
     /// under the stand-in engine and server. Build-area units: Marvin at (0, 0), his pivots at (+-40, -40).
     /// </summary>
-    public class GameSceneTests : IDisposable
+    public class GameSceneTests : HostTestsBase
     {
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "teltezo-game-" + Guid.NewGuid().ToString("N"));
-        private HostSession _host;
-
-        private static Player Player => StaticGameDataContainer.Player;
-
-        public void Dispose()
-        {
-            _host?.Dispose();
-            EngineLoop.Reset();
-            Application.SetDataPaths(null, null);
-            Directory.Delete(_data, true);
-        }
-
         [Fact]
         public void Job9_TheSceneStartsWithTheStageMarvinTheCountersAndTheWheelTutorial()
         {
@@ -215,14 +201,13 @@ namespace TelteZo.Tests
 
         private void Start(bool offline = false)
         {
-            _host = new HostSession(offline, _data, TextWriter.Null);
-            Do("type PlayerNameInputField Ann", "click SubmitButton");
+            LogIn(offline: offline);
             GoToGame();
         }
 
         private void GoToGame()
         {
-            Assert.True(_host.WaitUntil(() => Player != null && GameObject.Find("SpinnerCanvas") == null, 30f));
+            WaitForMenu();
             Do("click GoButton", "frames 2");
             Assert.True(_host.Find("BuildingUI").activeSelf);
         }
@@ -235,18 +220,5 @@ namespace TelteZo.Tests
         }
 
         private string[] Parts => _host.Find("Components").transform.Cast<Transform>().Select(t => GameScene.Describe(t.gameObject)).ToArray();
-
-        private void Do(params string[] lines)
-        {
-            foreach (var line in lines)
-            {
-                Assert.True(_host.Execute(line), line);
-            }
-        }
-
-        private string Text(string name)
-        {
-            return _host.Find(name).GetComponent<TMP_Text>().text;
-        }
     }
 }

@@ -20,21 +20,8 @@ namespace TelteZo.Tests
     /// Jobs 1 to 8 from the main menu's start, as the host builds the scene, under the stand-in
     /// engine and server.
     /// </summary>
-    public class MainMenuTests : IDisposable
+    public class MainMenuTests : HostTestsBase
     {
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "teltezo-menu-" + Guid.NewGuid().ToString("N"));
-        private HostSession _host;
-
-        private static Player Player => StaticGameDataContainer.Player;
-
-        public void Dispose()
-        {
-            _host?.Dispose();
-            EngineLoop.Reset();
-            Application.SetDataPaths(null, null);
-            Directory.Delete(_data, true);
-        }
-
         [Fact]
         public void Job1_LoginCreatesThePlayerOnTheServerAndKeepsItOnTheDevice()
         {
@@ -192,13 +179,6 @@ namespace TelteZo.Tests
             Assert.False(_host.Find("MessageBox").activeSelf);
         }
 
-        private void LogIn(string name = "Ann", bool offline = false)
-        {
-            _host = new HostSession(offline, _data, TextWriter.Null);
-            Do("type PlayerNameInputField " + name, "click SubmitButton");
-            WaitForMenu();
-        }
-
         private void StartApp(bool offline)
         {
             _host.Dispose();
@@ -211,13 +191,40 @@ namespace TelteZo.Tests
             _host.Restart();
             WaitForMenu();
         }
+    }
 
-        private void WaitForMenu()
+    /// <summary>
+    /// A run of the host with the player's data in a temporary folder, and the steps the main menu's
+    /// and the game scene's tests share.
+    /// </summary>
+    public abstract class HostTestsBase : IDisposable
+    {
+        protected readonly string _data = Path.Combine(Path.GetTempPath(), "teltezo-host-" + Guid.NewGuid().ToString("N"));
+        protected HostSession _host;
+
+        protected static Player Player => StaticGameDataContainer.Player;
+
+        public void Dispose()
+        {
+            _host?.Dispose();
+            EngineLoop.Reset();
+            Application.SetDataPaths(null, null);
+            Directory.Delete(_data, true);
+        }
+
+        protected void LogIn(string name = "Ann", bool offline = false)
+        {
+            _host = new HostSession(offline, _data, TextWriter.Null);
+            Do("type PlayerNameInputField " + name, "click SubmitButton");
+            WaitForMenu();
+        }
+
+        protected void WaitForMenu()
         {
             Assert.True(_host.WaitUntil(() => Player != null && GameObject.Find("SpinnerCanvas") == null, 30f));
         }
 
-        private void Do(params string[] lines)
+        protected void Do(params string[] lines)
         {
             foreach (var line in lines)
             {
@@ -225,7 +232,7 @@ namespace TelteZo.Tests
             }
         }
 
-        private string Text(string name)
+        protected string Text(string name)
         {
             return _host.Find(name).GetComponent<TMP_Text>().text;
         }
