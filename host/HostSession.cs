@@ -228,13 +228,16 @@ namespace TelteZo.Host
             return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct().ToList();
         }
 
+        /// <summary>As a tap: a button scaled to nothing (not grown in yet) is not hit.</summary>
         private void Click(string spec)
         {
             var go = Find(spec);
             var selectable = go.GetComponent<Selectable>();
-            if (selectable == null || !selectable.IsActive() || !selectable.IsInteractable())
+            var shown = true;
+            for (var t = go.transform; t != null; t = t.parent) shown &= t.localScale.x != 0;
+            if (selectable == null || !selectable.IsActive() || !selectable.IsInteractable() || !shown)
             {
-                throw new HostException(go.name + (selectable == null ? " is not a button" : " is not active or not interactable"));
+                throw new HostException(go.name + (selectable == null ? " is not a button" : " is not shown, not active or not interactable"));
             }
             if (selectable is Button button) button.OnPointerClick(null);
             else if (selectable is Toggle toggle) toggle.OnPointerClick(null);
