@@ -41,7 +41,7 @@ namespace TelteZo.Host
         {
             RegisterStage(StaticGameDataContainer.SelectedDivision.Id);
             Node("AudioSource").AddComponent<AudioSource>();
-            Fill(Node("GameMusic").AddComponent<GameMusicManager>()).Music.clip = Clip("GameMusic");
+            Fill(Node("GameMusic").AddComponent<GameMusicManager>()).Music.clip = Resources.Load<AudioClip>("Sounds/GameMusic");
             var go = Node("GameLauncher");
             var launcher = go.AddComponent<GameLauncher>();
             var switcher = go.AddComponent<GameUISwitcher>();
@@ -53,7 +53,7 @@ namespace TelteZo.Host
             camera.gameObject.AddComponent<ZoomHandler>().enabled = false;
             launcher.DrivingCamera = Node("DrivingCamera").AddComponent<Camera>();
             (launcher.DrivingCamera.enabled, launcher.DrivingCamera.transform.position) = (false, new Vector3(0, 0, -10));
-            launcher.RoverCaptureCamera = Node("RoverCaptureCamera", null).AddComponent<CameraImageCapturer>().gameObject.AddComponent<Camera>();
+            launcher.RoverCaptureCamera = Node("RoverCaptureCamera").AddComponent<CameraImageCapturer>().gameObject.AddComponent<Camera>();
             var area = launcher.BuildAreaTransform = (RectTransform)Ui("BuildArea", null).transform;
             (area.sizeDelta, area.localScale) = (new Vector2(900, 450), Vector3.one * 0.01f);
             area.gameObject.AddComponent<Image>().enabled = false;
@@ -241,11 +241,6 @@ namespace TelteZo.Host
                 goal.AddComponent<Collider2D>().isTrigger = true;
                 goal.AddComponent<GoalDetector>();
             }));
-        }
-
-        private static AudioClip Clip(string name)
-        {
-            return Resources.Load<AudioClip>("Sounds/" + name);
         }
 
         /// <summary>A build-area point (x, y) on the screen while the game scene is open; else the point is taken as screen pixels.</summary>
