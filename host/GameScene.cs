@@ -41,7 +41,7 @@ namespace TelteZo.Host
         {
             RegisterStage(StaticGameDataContainer.SelectedDivision.Id);
             Node("AudioSource").AddComponent<AudioSource>();
-            Fill(Node("GameMusic").AddComponent<GameMusicManager>()).Music.clip = Clip("GameMusic");
+            Fill(Node("GameMusic").AddComponent<GameMusicManager>()).Music.clip = Resources.Load<AudioClip>("Sounds/GameMusic");
             var go = Node("GameLauncher");
             var launcher = go.AddComponent<GameLauncher>();
             var switcher = go.AddComponent<GameUISwitcher>();
@@ -53,7 +53,7 @@ namespace TelteZo.Host
             camera.gameObject.AddComponent<ZoomHandler>().enabled = false;
             launcher.DrivingCamera = Node("DrivingCamera").AddComponent<Camera>();
             (launcher.DrivingCamera.enabled, launcher.DrivingCamera.transform.position) = (false, new Vector3(0, 0, -10));
-            launcher.RoverCaptureCamera = Node("RoverCaptureCamera", null).AddComponent<CameraImageCapturer>().gameObject.AddComponent<Camera>();
+            launcher.RoverCaptureCamera = Node("RoverCaptureCamera").AddComponent<CameraImageCapturer>().gameObject.AddComponent<Camera>();
             var area = launcher.BuildAreaTransform = (RectTransform)Ui("BuildArea", null).transform;
             (area.sizeDelta, area.localScale) = (new Vector2(900, 450), Vector3.one * 0.01f);
             area.gameObject.AddComponent<Image>().enabled = false;
@@ -182,13 +182,7 @@ namespace TelteZo.Host
             ui.PercentageSlider = slider;
         }
 
-        private static GameObject Spinner(Transform parent)
-        {
-            var spinner = Ui("LoadingSpinner", parent, false);
-            spinner.AddComponent<Canvas>();
-            Image("Spinner", spinner.transform).gameObject.AddComponent<TelteZo.UI.MainMenu.Spinner>();
-            return spinner;
-        }
+        private static GameObject Spinner(Transform parent) => MainMenuScene.Spinner(Ui("LoadingSpinner", parent, false));
 
         private static void UpgradeItem(UpgradeItemUI item)
         {
@@ -249,11 +243,6 @@ namespace TelteZo.Host
             }));
         }
 
-        private static AudioClip Clip(string name)
-        {
-            return Resources.Load<AudioClip>("Sounds/" + name);
-        }
-
         /// <summary>A build-area point (x, y) on the screen while the game scene is open; else the point is taken as screen pixels.</summary>
         public static Vector3 ToScreen(Vector3 point)
         {
@@ -275,7 +264,6 @@ namespace TelteZo.Host
         {
             return new Dictionary<string, Action<string[]>>
             {
-                ["release"] = args => { Input.ReleaseMouseButton(0); EngineLoop.Tick(HostSession.FrameTime); },
                 ["goal"] = args => EngineLoop.RaiseTrigger("Enter", Object.FindObjectOfType<GoalDetector>().GetComponent<Collider2D>(), Marvin()),
                 ["hit"] = args => EngineLoop.RaiseCollision("Enter", Marvin(), GameObject.Find("Ground").GetComponent<Collider2D>(),
                     new Vector2(0, float.Parse(args[0], CultureInfo.InvariantCulture)), Marvin().transform.position),

@@ -53,7 +53,7 @@ namespace TelteZo.Host
                 ["type"] = (a, rest) => Find(a[0]).GetComponent<TMP_InputField>().text = rest.Substring(a[0].Length).Trim(),
                 ["press"] = (a, rest) => { Input.SetMousePosition(Point(a)); Input.PressMouseButton(0); },
                 ["move"] = (a, rest) => Input.SetMousePosition(Point(a)),
-                ["release"] = (a, rest) => Input.ReleaseMouseButton(0),
+                ["release"] = (a, rest) => { Input.ReleaseMouseButton(0); EngineLoop.Tick(FrameTime); },
                 ["back"] = (a, rest) => { Input.PressKey(KeyCode.Escape); EngineLoop.Tick(FrameTime); Input.ReleaseKey(KeyCode.Escape); },
                 ["pause"] = (a, rest) => EngineLoop.RaisePause(true),
                 ["resume"] = (a, rest) => EngineLoop.RaisePause(false),
@@ -85,7 +85,7 @@ namespace TelteZo.Host
         /// <summary>The server stand-in's logic, null when offline.</summary>
         public InMemoryGameService Server => _server?.Service;
 
-        public static IEnumerable<string> CommandNames => new[] { "click", "call", "type", "press", "move", "release", "back", "pause", "resume", "goal", "hit", "drive", "rivals", "share", "frames", "wait", "show", "restart" };
+        public IEnumerable<string> CommandNames => _commands.Keys;
 
         /// <summary>Carries out one line; an action is followed by one frame. False when it could not be done.</summary>
         public bool Execute(string line)
@@ -228,13 +228,16 @@ namespace TelteZo.Host
             return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct().ToList();
         }
 
+        /// <summary>As a tap: a button scaled to nothing (not grown in yet) is not hit.</summary>
         private void Click(string spec)
         {
             var go = Find(spec);
             var selectable = go.GetComponent<Selectable>();
-            if (selectable == null || !selectable.IsActive() || !selectable.IsInteractable())
+            var shown = true;
+            for (var t = go.transform; t != null; t = t.parent) shown &= t.localScale.x != 0;
+            if (selectable == null || !selectable.IsActive() || !selectable.IsInteractable() || !shown)
             {
-                throw new HostException(go.name + (selectable == null ? " is not a button" : " is not active or not interactable"));
+                throw new HostException(go.name + (selectable == null ? " is not a button" : " is not shown, not active or not interactable"));
             }
             if (selectable is Button button) button.OnPointerClick(null);
             else if (selectable is Toggle toggle) toggle.OnPointerClick(null);
