@@ -54,8 +54,6 @@ namespace TelteZo.App.MainMenu.UI
             _mainMenuUI.UnlockPractiseModeRequested += OnUnlockPractiseModeRequested;
             _mainMenuUI.DropToLowerDivisionRequested += OnDropToLowerDivisionRequested;
             _mainMenuUI.ShowStarShopRequested += OnShowStarShopRequested;
-            _mainMenuUI.WatchRewardedVideoAdRequested += OnAdPanelClosed;
-            _mainMenuUI.WatchVideoCancelled += OnAdPanelClosed;
             _mainMenuUI.Enabled += OnEnabled;
 
             _taskedGameServiceClient.StartupDataLoaded += OnStartupDataLoaded;
@@ -189,11 +187,6 @@ namespace TelteZo.App.MainMenu.UI
                 SetCurrentStars(_player.Stars);
                 ShowAdButtonIfAllowed();
             }
-        }
-
-        void OnAdPanelClosed(object sender, EventArgs e)
-        {
-            ShowAdButtonIfAllowed();
         }
     }
 }

@@ -37,12 +37,14 @@ namespace TelteZo.App.Shared.UI
         void OnWatchRewardedVideoAdRequested(object sender, System.EventArgs e)
         {
             _voluntaryAdManager.ShowAd(Player);
+            ShowAdButtonIfAllowed();
         }
 
 
         void OnWatchVideoCancelled(object sender, EventArgs e)
         {
             _voluntaryAdManager.ExecutePostAdOperations();
+            ShowAdButtonIfAllowed();
         }
 
 
