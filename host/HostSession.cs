@@ -166,6 +166,12 @@ namespace TelteZo.Host
             return text.ToString();
         }
 
+        /// <summary>As the engine does when the app is left: the pause comes before the end.</summary>
+        public void Quit()
+        {
+            EngineLoop.RaisePause(true);
+        }
+
         public void Dispose()
         {
             _server?.Dispose();

@@ -30,6 +30,7 @@ namespace TelteZo.Host
                     }
                     session.Execute(line);
                 }
+                session.Quit();
             }
             return 0;
         }

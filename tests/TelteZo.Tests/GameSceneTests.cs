@@ -53,11 +53,12 @@ namespace TelteZo.Tests
         }
 
         [Fact]
-        public void Job11And19_TheBuildIsSavedOnPauseAndOnLeavingByButtonOrBackKeyAndComesBack()
+        public void Job11And19_TheBuildIsSavedOnQuittingAndOnLeavingByButtonOrBackKeyAndComesBack()
         {
             Start();
-            Do("click AddWheelButton", "press 40 -40", "release", "pause");
+            Do("click AddWheelButton", "press 40 -40", "release");
 
+            _host.Quit();
             _host.Restart();
             GoToGame();
             Assert.Contains("Wheel at (40, -40)", Parts);

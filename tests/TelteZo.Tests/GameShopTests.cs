@@ -16,6 +16,7 @@ using TelteZo.App.StarShopping;
 using TelteZo.CoreObjects.Divisioning;
 using TelteZo.CoreObjects.Players;
 using TelteZo.Domain.Gallery;
+using TelteZo.Domain.Game.Audio;
 using TelteZo.Domain.Game.Building.Positioning;
 using TelteZo.Domain.Game.Building.Repositories;
 using TelteZo.Domain.Upgrades;
@@ -140,7 +141,7 @@ namespace TelteZo.Tests
             Application.SetDataPaths(_dataPath, null);
             _manager = new UpgradeControllerManager(_player, _levels, _pending, _players);
             var decorator = new ShopDataServiceWithSyncronizingDecorator(_shop, _pending, _players, _player, _levels);
-            new RoverShopUIController(new ShopUI(), new Configuration(), new Switcher(), decorator, _manager, _players, new Stars(), _player, new VoluntaryAdManager(_players));
+            new RoverShopUIController(new ShopUI(), new Configuration(), new Switcher(), decorator, _manager, _players, new Stars(), GameDrivingTests.Fake<IGameAudioPlayer>.New().It, _player, new VoluntaryAdManager(_players));
             _items = UnityEngine.Object.FindObjectsOfType<Item>().ToList();
         }
 

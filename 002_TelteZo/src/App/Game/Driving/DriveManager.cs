@@ -32,6 +32,7 @@ namespace TelteZo.App.Game.Driving
 
         private readonly Player _player;
         private readonly Division _division;
+        private readonly IBuildingUI _buildingUI;
         private readonly ITaskedGameServiceClient _gameServiceClient;
         private readonly IDriveDataService _driveDataService;
         private readonly IPlayerDataService _playerDataService;
@@ -65,6 +66,7 @@ namespace TelteZo.App.Game.Driving
         {
             _player = player;
             _division = division;
+            _buildingUI = buildingUI;
             _gameServiceClient = gameServiceClient;
             _driveDataService = driveDataService;
             _playerDataService = playerDataService;
@@ -165,6 +167,10 @@ namespace TelteZo.App.Game.Driving
             if (!_isLoadingOpponents) return;
 
             _isLoadingOpponents = false;
+            if (!e.Succeeded)
+            {
+                _buildingUI.ShowChangedToOfflineNote();
+            }
             var opponents = e.Succeeded
                 ? e.Opponents.Where(o => o != _player && o.BestDrive != null).ToList()
                 : new List<Player>();

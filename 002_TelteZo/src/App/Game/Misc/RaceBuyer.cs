@@ -3,6 +3,7 @@ using TelteZo.App.Game.Building.UI;
 using TelteZo.App.Game.Common.UI;
 using TelteZo.App.Shared.ServiceAccess;
 using TelteZo.CoreObjects.Players;
+using TelteZo.Domain.Game.Audio;
 using TelteZo.Infrastructure.DataAccess.Players;
 
 namespace TelteZo.App.Game.Misc
@@ -19,17 +20,20 @@ namespace TelteZo.App.Game.Misc
         private readonly IGameUISwitcher _gameUISwitcher;
         private readonly IPlayerDataService _playerDataService;
         private readonly ITaskedGameServiceClient _taskedGameServiceClient;
+        private readonly IGameAudioPlayer _gameAudioPlayer;
         private readonly Player _player;
 
         public RaceBuyer(IBuildingUI buildingUI,
             IGameUISwitcher gameUISwitcher,
             IPlayerDataService playerDataService,
             ITaskedGameServiceClient taskedGameServiceClient,
+            IGameAudioPlayer gameAudioPlayer,
             Player player)
         {
             _gameUISwitcher = gameUISwitcher;
             _playerDataService = playerDataService;
             _taskedGameServiceClient = taskedGameServiceClient;
+            _gameAudioPlayer = gameAudioPlayer;
             _player = player;
 
             buildingUI.BuyMoreRacesButtonIsEnabled = true;
@@ -45,6 +49,7 @@ namespace TelteZo.App.Game.Misc
             }
 
             _player.Stars -= StarPriceOfRaces;
+            _gameAudioPlayer.PlayConsumeStarSound();
             _player.RemainingRacesInCurrentShare += RaceCountOfPurchase;
             _playerDataService.SavePlayer(_player);
             // The server keeps the races of the share, so it is told too.

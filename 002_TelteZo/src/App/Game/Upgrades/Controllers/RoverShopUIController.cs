@@ -6,6 +6,7 @@ using TelteZo.App.Shared.Ads;
 using TelteZo.App.Shared.UI;
 using TelteZo.App.StarShopping;
 using TelteZo.CoreObjects.Players;
+using TelteZo.Domain.Game.Audio;
 using TelteZo.Domain.Upgrades;
 using TelteZo.Infrastructure.DataAccess.Players;
 using TelteZo.Infrastructure.DataAccess.Shop;
@@ -25,6 +26,7 @@ namespace TelteZo.App.Game.Upgrades.Controllers
         private readonly IGameUISwitcher _gameUISwitcher;
         private readonly UpgradeControllerManager _upgradeControllerManager;
         private readonly IPlayerDataService _playerDataService;
+        private readonly IGameAudioPlayer _gameAudioPlayer;
         private readonly Player _player;
 
         public RoverShopUIController(IRoverShopUI roverShopUI,
@@ -34,6 +36,7 @@ namespace TelteZo.App.Game.Upgrades.Controllers
             UpgradeControllerManager upgradeControllerManager,
             IPlayerDataService playerDataService,
             IStarShop starShop,
+            IGameAudioPlayer gameAudioPlayer,
             Player player,
             VoluntaryAdManager voluntaryAdManager) : base(voluntaryAdManager)
         {
@@ -42,6 +45,7 @@ namespace TelteZo.App.Game.Upgrades.Controllers
             _gameUISwitcher = gameUISwitcher;
             _upgradeControllerManager = upgradeControllerManager;
             _playerDataService = playerDataService;
+            _gameAudioPlayer = gameAudioPlayer;
             _player = player;
 
             UIWithVoluntaryAds = roverShopUI;
@@ -103,6 +107,7 @@ namespace TelteZo.App.Game.Upgrades.Controllers
 
             var upgrade = upgradeController.NextUpgrade;
             _player.Stars -= upgrade.StarPrice;
+            _gameAudioPlayer.PlayConsumeStarSound();
             _upgradeControllerManager.CompleteUpgrade(upgrade);
         }
 
