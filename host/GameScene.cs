@@ -269,7 +269,7 @@ namespace TelteZo.Host
                     new Vector2(0, float.Parse(args[0], CultureInfo.InvariantCulture)), Marvin().transform.position),
                 ["drive"] = args => Drive(float.Parse(args[0], CultureInfo.InvariantCulture), args.Length > 1 && args[1] == "back" ? -1 : 1),
                 ["rivals"] = args => AddRivals(session.Server ?? throw new HostException("offline: there is no server"), int.Parse(args[0])),
-                ["share"] = args => StaticGameDataContainer.Player.Division.NextShareTime = DateTime.UtcNow,
+                ["share"] = args => Share(session.Server),
             };
         }
 
@@ -304,6 +304,16 @@ namespace TelteZo.Host
                 rival.BestDrive.Transforms = Enumerable.Range(0, seconds + 1).Select(s => new TransformSnapshot { X = GoalDistance * s / seconds, Y = 1, SecondsFromStart = s }).ToList();
                 server.CalculateAndSavePostBuildDataOfDrive(division, rival, new List<int> { rival.Id });
             }
+        }
+
+        /// <summary>Online the server shares first; then the game's clock reaches the share.</summary>
+        private static void Share(InMemoryGameService server)
+        {
+            if (server != null)
+            {
+                lock (server) server.Share();
+            }
+            StaticGameDataContainer.Player.Division.NextShareTime = DateTime.UtcNow;
         }
 
         private static Collider2D Marvin()

@@ -138,6 +138,32 @@ namespace TelteZo.Stubs.GameServer
             SavePlayer(player);
         }
 
+        /// <summary>
+        /// The share: in each division with calculated limits, its players at or under the advance
+        /// limit move one division up and those at or over the drop limit one down; every player
+        /// gets the races of a share again and the next share is a week on.
+        /// </summary>
+        public void Share()
+        {
+            var divisionIndexOf = _players.Values.ToDictionary(p => p, p => Divisions.IndexOf(p.Division));
+            foreach (var division in Divisions.Where(d => d.TimeLimitsAreCalculated))
+            {
+                var index = Divisions.IndexOf(division);
+                foreach (var player in Rank(division.Id).Where(p => divisionIndexOf[p] == index))
+                {
+                    var time = player.BestDrive.ElapsedTime;
+                    player.Division = Divisions[time <= division.AdvanceLimitTime ? Math.Min(index + 1, Divisions.Count - 1)
+                        : time >= division.DropLimitTime ? Math.Max(index - 1, 0) : index];
+                }
+            }
+
+            foreach (var player in _players.Values)
+            {
+                player.RemainingRacesInCurrentShare = Player.DefaultCountOfRacesInShare;
+            }
+            Divisions.ForEach(d => d.NextShareTime = d.NextShareTime.AddDays(7));
+        }
+
         public bool Ping()
         {
             return true;

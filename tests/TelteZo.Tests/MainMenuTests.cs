@@ -87,13 +87,18 @@ namespace TelteZo.Tests
         }
 
         [Fact]
-        public void Job5_AnAdvanceAtTheShareIsAnnouncedAndThePlayerCanDropBack()
+        public void Job5_AWinnerAdvancesAtTheShareIsToldAndCanDropBack()
         {
             LogIn();
-            _host.Server.GetStartupData(Player.Id).Player.Division = _host.Server.Divisions[1];
+            Do("click GoButton", "frames 2", "rivals 1", "click GoButton");
+            Assert.True(_host.WaitUntil(() => _host.Find("DrivingUI").activeSelf));
+            Do("frames 190", "goal");
+            Assert.True(_host.WaitUntil(() => _host.Find("ResultsUI/PlayersTransform").transform.childCount == 2));
 
-            RestartApp();
+            Do("click ContinueButton", "share", "frames 2");
+            WaitForMenu();
             Assert.Equal("Congratulations, you have advanced to the division \"Pythagora\"!", Text("MessageText"));
+            Assert.Equal(Player.DefaultCountOfRacesInShare, Player.RemainingRacesInCurrentShare);
             Do("click OkButton", "click LeftArrowButton");
             Assert.True(_host.WaitUntil(() => Text("PlanetNameText") == "Euclidea"));
 
@@ -103,7 +108,7 @@ namespace TelteZo.Tests
             Assert.Equal(1, _host.Server.GetStartupData(Player.Id).Player.Division.Id);
             Assert.False(_host.Find("MessageBox").activeSelf);
             RestartApp();
-            Assert.False(_host.Find("MessageBox").activeSelf);
+            Assert.Equal((false, 1), (_host.Find("MessageBox").activeSelf, Player.Division.Id));
         }
 
         [Fact]
