@@ -56,7 +56,7 @@ namespace TelteZo.Tests
             public readonly Dictionary<(int, int), DateTime?> Rows = new Dictionary<(int, int), DateTime?>();
             static (int, int) Key(Upgrade u) => (u.UpgradeTypeIndex, u.Level);
             public void AddPendingUpgradeIfNotExists(Upgrade u) { if (!Rows.ContainsKey(Key(u))) Rows[Key(u)] = u.StartTime; }
-            public IList<Upgrade> FilterPendingUpgradesAndSetStartTimes(IList<Upgrade> upgrades) => upgrades.Where(u => Rows.ContainsKey(Key(u))).ToList();
+            public IList<Upgrade> FilterPendingUpgradesAndSetStartTimes(IList<Upgrade> upgrades) => upgrades.Where(u => Rows.ContainsKey(Key(u))).Select(u => { u.StartTime = Rows[Key(u)]; return u; }).ToList();
             public void RemovePendingUpgrade(Upgrade u) => Rows.Remove(Key(u));
             public DateTime? GetStartTimeOfPendingUpgrade(Upgrade u) => Rows.TryGetValue(Key(u), out var t) ? t : null;
         }
@@ -258,7 +258,7 @@ namespace TelteZo.Tests
             for (var i = 0; i < 18; i++) gallery.Items.Last().Save();
 
             Assert.Equal(18, gallery.Items.Count);
-            Assert.All(gallery.Items, item => Assert.Equal(15, item.Image.width));
+            Assert.All(gallery.Items, item => Assert.Equal(16, item.Image.width));
             var files = RoverGalleryItem.GalleryItemImagesDirectory.GetFiles();
             Assert.Equal(18, files.Length);
 

@@ -154,6 +154,7 @@ namespace TelteZo.Tests
 
             Assert.Equal(new DateTime(2030, 1, 1), service.GetStartTimeOfPendingUpgrade(new WheelCountUpgrade { Level = 1 }));
             Assert.Equal(new[] { candidates[0], candidates[2] }, service.FilterPendingUpgradesAndSetStartTimes(candidates));
+            Assert.Equal(new DateTime(2030, 1, 1), candidates[0].StartTime);
             service.RemovePendingUpgrade(wheel);
             Assert.Null(service.GetStartTimeOfPendingUpgrade(wheel));
         }

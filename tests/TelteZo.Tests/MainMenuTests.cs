@@ -8,6 +8,7 @@ using TelteZo.Host;
 using TelteZo.UI.Common;
 using TelteZo.UI.Common.BaseTypes;
 using TelteZo.UI.Game.DivisionStatistics;
+using TelteZo.UI.MainMenu;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -58,7 +59,10 @@ namespace TelteZo.Tests
             Do("click LeftArrowButton");
             Assert.True(_host.WaitUntil(() => Text("PlanetNameText") == "Euclidea"));
 
-            Do("click GoButton", "frames 1");
+            var goButton = _host.Find("GoButton").GetComponent<UnityEngine.UI.Button>();
+            goButton.OnPointerClick(null);
+            Assert.False(goButton.IsInteractable());
+            Do("frames 1");
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Equal(1, StaticGameDataContainer.SelectedDivision.Id);
         }
@@ -126,6 +130,10 @@ namespace TelteZo.Tests
             Do("click SettingsButton");
             Assert.False(_host.Find("MusicToggle").GetComponent<ToggleSelectionSlider>().Value);
             Assert.False(_host.Find("GraphicsToggle").GetComponent<ToggleSelectionSlider>().Value);
+
+            Do("wait 0.3");
+            var settings = _host.Find("MenuSettingsUI").GetComponent<MenuSettingsUI>();
+            Assert.True(settings.Panel.color.a > 0.9f && settings.TitleText.color.a > 0.9f);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TelteZo.Domain.Gallery;
 using TelteZo.UI.Common;
+using UnityEngine;
 using Xunit;
 
 namespace TelteZo.Tests
@@ -35,6 +36,22 @@ namespace TelteZo.Tests
             Assert.Equal("-", Utils.FormatToSeconds(null));
             Assert.Equal("26%", Utils.FormatPercentage(0.256));
             Assert.Equal("-", Utils.FormatTimeOfBestDriveOfPlayer(new CoreObjects.Players.Player()));
+        }
+
+        [Fact]
+        public void IteratingChildrenVisitsTheRootAndEachChildOnce()
+        {
+            var root = new GameObject("Root");
+            var child = new GameObject("Child");
+            child.transform.SetParent(root.transform);
+            new GameObject("GrandChild").transform.SetParent(child.transform);
+            var visited = new List<string>();
+
+            Utils.IterateChildren(root, go => visited.Add(go.name), true);
+            Utils.IterateChildren(root, go => visited.Add(go.name), false);
+
+            Assert.Equal(new[] { "Root", "Child", "GrandChild", "Root", "Child" }, visited);
+            EngineLoop.Reset();
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace TelteZo.UI.Common
 
         /// <summary>
         /// The handler is called on the root and on every child. When recursive, each child is
-        /// visited twice, once from its parent's loop and once as the root of the nested call.
+        /// visited once, as the root of the nested call.
         /// </summary>
         private static void DoIterate(GameObject gameObject, ChildHandler childHandler, bool recursive)
         {
@@ -28,10 +28,13 @@ namespace TelteZo.UI.Common
 
             foreach (Transform t in gameObject.transform)
             {
-                childHandler(t.gameObject);
                 if (recursive)
                 {
                     DoIterate(t.gameObject, childHandler, true);
+                }
+                else
+                {
+                    childHandler(t.gameObject);
                 }
             }
         }

@@ -289,6 +289,7 @@ namespace TelteZo.UI.MainMenu {
             // the player cannot start twice or open other screens while the spinner shows.
             if (DivisionSelected != null) {
                 GoButton.transition = Selectable.Transition.None;
+                GoButton.interactable = false;
                 FindObjectOfType<PreserveBetweenScenesAudioSource>().GetComponent<AudioSource>().Play();
                 DivisionSelected(this, new DivisionEventArgs(_selectedDivision));
                 ShowLoadingSpinner();
@@ -368,8 +369,8 @@ namespace TelteZo.UI.MainMenu {
             SelectedDivision = _divisions.FirstOrDefault(IsCurrentDivisionOfPlayer) ?? _divisions.FirstOrDefault();
             InitMenu(0.5f);
             // A step of 0 queues the current index so the planet view and arrow states match the
-            // selection.
-            NextPlanet(dir: 0);
+            // selection; with no division there is no planet to show.
+            if (_divisions.Count > 0) NextPlanet(dir: 0);
 
             RemainingTimeText.enabled = true;
         }

@@ -82,9 +82,9 @@ namespace TelteZo.UI.Common.BaseTypes
                         color.a = t;
                         (target as TextMeshProUGUI).color = color;
                     }
-
-                    yield return null;
                 }
+
+                yield return null;
             }
         }
 

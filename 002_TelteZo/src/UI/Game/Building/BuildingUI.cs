@@ -474,6 +474,8 @@ namespace TelteZo.UI.Game.Building
             {
                 upgradePartsNote.localScale = Vector3.one * Utils.EaseInOut(1 - ratio);
             }, null);
+            UpgradePartsPanel.GetComponent<Image>().raycastTarget = false;
+            upgradePartsNote.GetComponent<Image>().raycastTarget = true;
             UpgradePartsPanel.SetActive(false);
         }
 

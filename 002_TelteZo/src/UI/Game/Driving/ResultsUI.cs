@@ -40,7 +40,7 @@ namespace TelteZo.UI.Game.Driving
 		/// Indexed by the ranking in this drive, 1 to 4; index 0 is never used because rankings
 		/// outside that range get no sprite.
 		/// </summary>
-		private readonly string[] _badgeNames = { null, "badge_1st", "badge_2nd", "badge_3rd", "4th" };
+		private readonly string[] _badgeNames = { null, "badge_1st", "badge_2nd", "badge_3rd", "badge_4th" };
 		private Money _money;
 
 		public void ShowResultsUI(DriveResult result, Player player, Division division)

@@ -77,8 +77,15 @@ namespace TelteZo.UI.Game.RoverGallery
 					}
 				}
 
-				var width = (int)(bottomRightOfImage.x - topLeftOfImage.x);
-				var height = (int)(bottomRightOfImage.y - topLeftOfImage.y);
+				// With no opaque pixel there is nothing to crop to, and the whole frame is kept.
+				if (bottomRightOfImage.x < topLeftOfImage.x)
+				{
+					topLeftOfImage = Vector2.zero;
+					bottomRightOfImage = new Vector2(_grabTexture.width - 1, _grabTexture.height - 1);
+				}
+
+				var width = (int)(bottomRightOfImage.x - topLeftOfImage.x) + 1;
+				var height = (int)(bottomRightOfImage.y - topLeftOfImage.y) + 1;
 
 				var pixels = _grabTexture.GetPixels((int)topLeftOfImage.x, (int)topLeftOfImage.y, width, height);
 				// Mipmaps are enabled on the cropped copy used in the gallery.

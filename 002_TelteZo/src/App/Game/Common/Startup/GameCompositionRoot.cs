@@ -203,7 +203,7 @@ namespace TelteZo.App.Game.Common.Startup
                 .InstancePerLifetimeScope();
 
             builder.RegisterType<TutorialExecuter>()
-                .WithParameter(new TypedParameter(typeof(Transform), _tutorialObjectContainer))
+                .WithParameter(new TypedParameter(typeof(ITutorialObjectContainer), _tutorialObjectContainer))
                 .AsSelf()
                 .InstancePerLifetimeScope();
 

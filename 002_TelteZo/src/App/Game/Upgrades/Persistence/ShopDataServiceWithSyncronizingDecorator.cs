@@ -40,10 +40,6 @@ namespace TelteZo.App.Game.Upgrades.Persistence
             var upgradingStatus = _player.UpgradingStatus;
 
             var pendingUpgrades = _pendingUpgradesDataService.FilterPendingUpgradesAndSetStartTimes(roverShop.AllUpgrades);
-            foreach (var upgrade in pendingUpgrades)
-            {
-                upgrade.StartTime = _pendingUpgradesDataService.GetStartTimeOfPendingUpgrade(upgrade);
-            }
 
             var finishedUpgrades = pendingUpgrades.Where(u => u.IsFinished(DateTime.UtcNow)).ToList();
             foreach (var upgrade in finishedUpgrades)

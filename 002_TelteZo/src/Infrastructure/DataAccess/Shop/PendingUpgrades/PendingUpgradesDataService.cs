@@ -15,8 +15,8 @@ namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
         }
 
         /// <summary>
-        /// Returns the given upgrades that have a pending row, in the order of the stored rows;
-        /// despite the name, start times are not written here.
+        /// Returns the given upgrades that have a pending row, in the order of the stored rows,
+        /// with the stored start times set on them.
         /// </summary>
         public IList<Upgrade> FilterPendingUpgradesAndSetStartTimes(IList<Upgrade> upgrades)
         {
@@ -34,6 +34,7 @@ namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
 
                 if (upgrade != null)
                 {
+                    upgrade.StartTime = pendingUpgrade.StartTime;
                     resultingList.Add(upgrade);
                 }
             }
