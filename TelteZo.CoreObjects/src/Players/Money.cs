@@ -66,20 +66,12 @@ namespace TelteZo.CoreObjects.Players
             var firstTotal = first != null ? first.TotalMoney : 0;
             var secondTotal = second != null ? second.TotalMoney : 0;
 
-            var resultTotal = firstTotal + secondTotal;
-
-            var result = new Money(resultTotal);
-
-            return result;
+            return new Money(firstTotal + secondTotal);
         }
 
         public static Money operator -(Money money)
         {
-            var modulo = money != null ? -money.TotalMoney : 0;
-
-            var result = new Money(modulo);
-
-            return result;
+            return new Money(money != null ? -money.TotalMoney : 0);
         }
 
         #endregion

@@ -108,8 +108,7 @@ namespace TelteZo.CoreObjects.Players
                 {
                     var oldValue = _stars;
                     _stars = value;
-                    var args = new StarsChangedEventArgs(value, oldValue);
-                    StarsChanged?.Invoke(this, args);
+                    StarsChanged?.Invoke(this, new StarsChangedEventArgs(value, oldValue));
                 }
             }
         }
