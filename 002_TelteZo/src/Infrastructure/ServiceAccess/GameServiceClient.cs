@@ -39,12 +39,11 @@ namespace TelteZo.Infrastructure.ServiceAccess
                 return service.CreatePlayerAndReturnId(name);
             });
 
-            var player = new Player()
+            return new Player()
             {
                 Id = id,
                 Name = name
             };
-            return player;
         }
 
         public virtual StartupData LoadStartupData(int playerId)
@@ -154,8 +153,7 @@ namespace TelteZo.Infrastructure.ServiceAccess
             var binding = new BasicHttpBinding { SendTimeout = TimeSpan.FromSeconds(30), MaxReceivedMessageSize = int.MaxValue };
             var serverPath = this.GetServerAddress();
 
-            var channelFactory = new ChannelFactory<IGameService>(binding, new EndpointAddress(serverPath));
-            return channelFactory;
+            return new ChannelFactory<IGameService>(binding, new EndpointAddress(serverPath));
         }
 
         private void CloseCommunicationObject(ICommunicationObject communicationObject)

@@ -40,8 +40,6 @@ namespace TelteZo.UI.Game
 
 		private IEnumerator FadeImage(bool fadeIn, Action action = null)
 		{
-			var origValue = ImageToFade.color.a;
-
 			// Each half takes 0.5 s, one second in all.
 			yield return Utils.Anim(FadeDuration / 2, ratio =>
 			{

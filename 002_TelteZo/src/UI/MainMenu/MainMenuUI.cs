@@ -110,11 +110,8 @@ namespace TelteZo.UI.MainMenu {
                     if (division.Equals(SelectedDivision)) {
                         dot.GetComponent<Image>().enabled = true;
                     }
-                    // Copied into a local so each dot's listener keeps its own division rather
-                    // than the loop variable.
-                    var tempDivision = division;
                     dot.GetComponent<Button>().onClick.AddListener(() => {
-                        this.ShowPlanet(_divisions.IndexOf(tempDivision));
+                        this.ShowPlanet(_divisions.IndexOf(division));
                     });
 
                     // Dots only pop in with a scale animation during the intro; later rebuilds use

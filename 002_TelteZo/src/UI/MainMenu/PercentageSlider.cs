@@ -65,11 +65,9 @@ namespace TelteZo.UI.MainMenu {
         }
 
         private Vector3 GetTargetPosition() {
-            Vector3 targetPosition;
             // Percentage 0 maps to the start position and 1 to start plus the full bar width.
             float posX = resultBarSize * Percentage + origX;
-            targetPosition = new Vector3(posX, transform.localPosition.y, transform.localPosition.z);
-            return targetPosition;
+            return new Vector3(posX, transform.localPosition.y, transform.localPosition.z);
         }
 
         protected virtual float GetPercentageValue() {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using TelteZo.Domain.Upgrades;
 using TelteZo.Domain.Upgrades.Creating.Configuration;
-using TelteZo.Domain.Upgrades.Creating.UpgradeColumnFactories;
 using TelteZo.Infrastructure.DataAccess.Common;
 using SQLite;
 
@@ -34,8 +33,7 @@ namespace TelteZo.Infrastructure.DataAccess.Shop
                 upgradeColumns.Add(upgradeColumn);
             }
 
-            RoverShop shop = new RoverShop(upgradeColumns);
-            return shop;
+            return new RoverShop(upgradeColumns);
         }
 
         private UpgradeColumn CreateUpgradeColumn(UpgradeColumnConfiguration configuration)
@@ -51,9 +49,7 @@ namespace TelteZo.Infrastructure.DataAccess.Shop
                 upgradeCollections.Add(currentUpgradeCollection);
             }
 
-            IUpgradeColumnFactory factory = configuration.ColumnFactory;
-            UpgradeColumn column = factory.Create(upgradeCollections);
-            return column;
+            return configuration.ColumnFactory.Create(upgradeCollections);
         }
 
         /// <summary>
@@ -64,12 +60,10 @@ namespace TelteZo.Infrastructure.DataAccess.Shop
         {
             MethodInfo tableMethodInfo = GetMethodInfoOfTableMethodOfSQLiteConnection();
             MethodInfo genericTableMethodInfo = tableMethodInfo.MakeGenericMethod(new[] { upgradeType });
-            object result = genericTableMethodInfo.Invoke(Connection, null);
-            var castedResult = (System.Collections.IEnumerable)result;
+            var rows = (System.Collections.IEnumerable)genericTableMethodInfo.Invoke(Connection, null);
             // Every configured type must derive from Upgrade; otherwise Cast throws
             // InvalidCastException.
-            var resultingList = castedResult.Cast<Upgrade>().ToList();
-            return resultingList;
+            return rows.Cast<Upgrade>().ToList();
         }
 
         private static MethodInfo GetMethodInfoOfTableMethodOfSQLiteConnection()

@@ -161,8 +161,7 @@ namespace TelteZo.App.Game.Common.Startup
             // they hold should depend on being disposed with it.
             using (var lifetimeScope = container.BeginLifetimeScope())
             {
-                var gameRouter = lifetimeScope.Resolve<GameRouter>();
-                return gameRouter;
+                return lifetimeScope.Resolve<GameRouter>();
             }
         }
 

@@ -35,8 +35,7 @@ namespace TelteZo.App.Shared.Threading.Implementations
             }
             else if (HasTimedOut())
             {
-                var e = new TimeoutException();
-                SetException(e);
+                SetException(new TimeoutException());
                 OnFinished();
             }
         }

@@ -62,8 +62,7 @@ namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
 
             if (pendingUpgrade == null)
             {
-                PendingUpgrade newUpgrade = new PendingUpgrade(upgrade);
-                CurrentConnection.Insert(newUpgrade);
+                CurrentConnection.Insert(new PendingUpgrade(upgrade));
             }
         }
 
@@ -85,8 +84,7 @@ namespace TelteZo.Infrastructure.DataAccess.Shop.PendingUpgrades
         /// </summary>
         private PendingUpgrade GetPendingUpgrade(Upgrade upgrade)
         {
-            PendingUpgrade pendingUpgrade = CurrentConnection.Table<PendingUpgrade>().ToList().FirstOrDefault(p => p.MatchesToUpgrade(upgrade));
-            return pendingUpgrade;
+            return CurrentConnection.Table<PendingUpgrade>().ToList().FirstOrDefault(p => p.MatchesToUpgrade(upgrade));
         }
 
         protected void CreateTableIfNotExists()
