@@ -153,8 +153,8 @@ namespace TelteZo.UI.Common
             }
             else
             {
-                float ratio1 = (ratio - 0.5f)*2f;
-                return ((1f - Mathf.Pow(1-ratio1, 2))/2) + 0.5f;
+                float secondHalfRatio = (ratio - 0.5f)*2f;
+                return ((1f - Mathf.Pow(1-secondHalfRatio, 2))/2) + 0.5f;
             }
         }
 

@@ -22,7 +22,7 @@ namespace TelteZo.UI.MainMenu {
 
         #region Non-public fields
 
-        private List<object> _objects;
+        private List<object> _fadeTargets;
         
         #endregion Non-public fields
 
@@ -33,28 +33,28 @@ namespace TelteZo.UI.MainMenu {
         /// can be faded in together on each enable.
         /// </summary>
         private void Awake() {
-            _objects = new List<object>();
+            _fadeTargets = new List<object>();
             Utils.IterateChildren(SettingsBoxParent, go => {
                 Image img = go.GetComponent<Image>();
                 if (img != null) {
-                    _objects.Add(img);
+                    _fadeTargets.Add(img);
                 }
 
                 TextMeshProUGUI text = go.GetComponent<TextMeshProUGUI>();
                 if (text != null) {
-                    _objects.Add(text);
+                    _fadeTargets.Add(text);
                 }
             }, true);
 
-            _objects.Add(TitleText);
+            _fadeTargets.Add(TitleText);
         }
 
         protected override void OnEnable() {
             base.OnEnable();
             // Alphas are reset first so the fade starts from transparent every time the panel
             // opens.
-            ResetAlphaColor(_objects.ToArray());
-            StartCoroutine(base.FadeIn(_objects.ToArray()));
+            ResetAlphaColor(_fadeTargets.ToArray());
+            StartCoroutine(base.FadeIn(_fadeTargets.ToArray()));
             
             if (PlayerPrefs.HasKey("Music")) {
                 // A missing key defaults both toggles to on, matching the main menu, which only

@@ -42,11 +42,11 @@ namespace TelteZo.UI.StarShopping
 				var star = Instantiate(Resources.Load<GameObject>(Path.Combine("Prefabs/StarShop", product.ImageName)), productButtonTransform);
 
 				// Prefab child order matters: child 0 shows the price, child 1 the title.
-				var localize = productButtonTransform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
-				localize.text = product.PriceString;
+				var priceText = productButtonTransform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>();
+				priceText.text = product.PriceString;
 
-				var amount = productButtonTransform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>();
-				amount.text = product.Title;
+				var titleText = productButtonTransform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>();
+				titleText.text = product.Title;
 				
 				var btn = productButtonTransform.GetComponent<Button>();
 				

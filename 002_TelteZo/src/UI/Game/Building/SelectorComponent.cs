@@ -11,9 +11,9 @@ namespace TelteZo.UI.Game.Building
     {
         public SpriteRenderer SelectorRenderer;
 
-        public void ConstantOnImmediate(Color white)
+        public void ConstantOnImmediate(Color color)
         {
-            SelectorRenderer.color = white;
+            SelectorRenderer.color = color;
             SelectorRenderer.enabled = true;
         }
 

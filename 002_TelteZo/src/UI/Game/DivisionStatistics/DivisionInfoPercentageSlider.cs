@@ -16,7 +16,7 @@ namespace TelteZo.UI.Game.DivisionStatistics
         
         public bool Animate;
 
-        private float _extra
+        private float AspectFactor
         {
             get
             {
@@ -26,9 +26,9 @@ namespace TelteZo.UI.Game.DivisionStatistics
 
         private Vector3 GetTargetPosition()
         {
-            // x = k · (resultBarSize · Percentage + origX), with k = Factor · _extra. For example,
+            // x = k · (resultBarSize · Percentage + origX), with k = Factor · AspectFactor. For example,
             // k = 2, a bar size of 100, 50 % and origX = 10 give x = 120.
-            float x = Factor * _extra * resultBarSize * Percentage + origX * (Factor * _extra);
+            float x = Factor * AspectFactor * resultBarSize * Percentage + origX * (Factor * AspectFactor);
             return new Vector3(x, transform.localPosition.y, transform.localPosition.z);
         }
 
@@ -36,7 +36,7 @@ namespace TelteZo.UI.Game.DivisionStatistics
         {
             // This inverts GetTargetPosition, so the reported percentage follows the marker while
             // it is animating.
-            return (transform.localPosition.x - origX * (Factor * _extra)) / (resultBarSize * (Factor * _extra));
+            return (transform.localPosition.x - origX * (Factor * AspectFactor)) / (resultBarSize * (Factor * AspectFactor));
         }
         
         protected override Vector3 GetPosition()

@@ -36,16 +36,16 @@ namespace TelteZo.UI.Game.RoverGallery
 			var grid = GridParentRect.GetComponent<GridLayoutGroup>();
 			// Three columns by default; two when each cell would be under 200 units wide.
 			grid.constraintCount = 3;
-			var width = GridWidth(grid);
+			var width = CellWidth(grid);
 			if (width < 200)
 			{
 				grid.constraintCount = 2;
-				width = GridWidth(grid);
+				width = CellWidth(grid);
 			}
-			grid.cellSize = new Vector2(width, GridHeight(width));
+			grid.cellSize = new Vector2(width, CellHeight(width));
 		}
 
-		private float GridWidth(GridLayoutGroup grid)
+		private float CellWidth(GridLayoutGroup grid)
 		{
 			// Cell width = (inner width − spacing × (n − 1)) / n; 700 wide with 3 columns and 20
 			// spacing gives 220.
@@ -53,7 +53,7 @@ namespace TelteZo.UI.Game.RoverGallery
 				- (float)(grid.constraintCount - 1) / grid.constraintCount * grid.spacing.x;
 		}
 
-		private float GridHeight(float width)
+		private float CellHeight(float width)
 		{
 			// Cell height is 0.685 of its width, so 220 wide gives about 150.7.
 			return width * 0.685f;

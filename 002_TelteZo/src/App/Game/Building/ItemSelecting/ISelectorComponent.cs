@@ -7,7 +7,7 @@ namespace TelteZo.App.Game.Building.ItemSelecting
         /// <summary>
         /// Shows the selector constantly in the given colour, without animation.
         /// </summary>
-        void ConstantOnImmediate(Color white);
+        void ConstantOnImmediate(Color color);
         void ConstantOffImmediate();
     }
 }
