@@ -5,8 +5,8 @@ using UnityEngine;
 namespace TelteZo.UI.Common.BaseTypes
 {
     /// <summary>
-    /// Base class for and UI switchers. Used by <see cref="DivisioningSystem.DivisioningUI.Switcher.DivisioningUISwitcher"/>,
-    /// <see cref="GarageSystem.SpaceshipUI.Switcher.SpaceshipUISwitcher"/> and others.
+    /// Base class for the UI switchers. Used by <see cref="Game.GameUISwitcher"/> and
+    /// <see cref="MainMenu.MainMenuUISwitcher"/> through <see cref="StarShopUISwitcherBase"/>.
     /// </summary>
     public abstract class UISwitcherBase : MonoBehaviour
     {
